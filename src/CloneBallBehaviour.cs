@@ -28,7 +28,7 @@ public class CloneBallBehaviour : MonoBehaviour
 
     void Update()
     {
-        if ( GameManager.CurrentGameState == GameManager.GameState.MainMenu )
+        if ( GameManager.CurrentGameState == GameManager.GameState.Menu )
         {
             return;
         }

@@ -81,7 +81,7 @@ public class LevelSettings {
 	{
 		int tmpPos;
 		// Spot 0 = original position
-		if (TigerManager.Instance.CurrentMode == TigerManager.GameMode.Normal)
+		if (TigerManager.Instance.CurrentMode == TigerManager.GameMode.HighScore)
 		{	
 			// Each full 100 points unlocks one more extra spot. For example, a score of 250 gives
 			// 2.

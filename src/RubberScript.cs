@@ -214,7 +214,7 @@ public class RubberScript : MonoBehaviour
 					CheckMouse();
 					SwipeControl();
 				}
-				if(!GoalScript.Goal && Launched && GameManager.CurrentGameState == GameManager.GameState.MainGame && TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Nothing)
+				if(!GoalScript.Goal && Launched && GameManager.CurrentGameState == GameManager.GameState.MainGame && TransitionManager.Instance.CurrentState == TransitionManager.State.No)
 				{
 					CheckIfStopped();
 				}
@@ -228,7 +228,7 @@ public class RubberScript : MonoBehaviour
 							transform.position = new Vector3(transform.position.x, -10.0f, transform.position.z);
 						}
 					}
-					if(TigerManager.Instance.CurrentMode == TigerManager.GameMode.Normal || TigerManager.Instance.CurrentMode == TigerManager.GameMode.InGameChallenge)
+					if(TigerManager.Instance.CurrentMode == TigerManager.GameMode.HighScore || TigerManager.Instance.CurrentMode == TigerManager.GameMode.InGameChallenge)
 					{
 						if(!m_GaveCoins)
 						{
@@ -775,7 +775,7 @@ public class RubberScript : MonoBehaviour
 		}
 		// Coins go out on a goal in Normal mode or a challenge with no bonus shots; hits are
 		// capped at 8, so base coins run from 10 down to 3, times the combo.
-		if(TigerManager.Instance.CurrentMode == TigerManager.GameMode.Normal || TigerManager.Instance.CurrentChallenge.BonusShots == 0)
+		if(TigerManager.Instance.CurrentMode == TigerManager.GameMode.HighScore || TigerManager.Instance.CurrentChallenge.BonusShots == 0)
 		{
 			m_NumCollisions = Mathf.Min(m_NumCollisions, 8);
 			GoalPitch = m_NumCollisions;

@@ -12,8 +12,7 @@ public partial class SongValues
 	{
 		public float[] AverageValues;
 	}
-	
-	public Effect[] Effects;
+
 
 	/// <summary>
 	/// Effects must already hold at least five elements; this only fills slots 0 to 4. Effect is a

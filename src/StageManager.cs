@@ -574,7 +574,7 @@ public class StageManager
 		// Mathf.Min makes the timer land exactly on 1, so this runs once when the move ends.
 		if(m_LerpTimer == 1)
 		{
-			if(MenuManager.Instance.Lock == MenuManager.LockSetting.Unlocked)
+			if(MenuManager.Instance.Lock == MenuManager.LockType.ProVersion)
 				MenuManager.Instance.SelectedCheckpoint = m_ClickedStage;
 			else
 				MenuManager.Instance.SelectedCheckpoint = 0;

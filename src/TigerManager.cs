@@ -29,6 +29,14 @@ public class TigerManager
         Survival
     };
 
+    public enum World
+    {
+        Spider = 8,
+        Arkanoid = 11,
+        Eyeogilvy = 12,
+        Nursery = 17
+    };
+
     public RandomChallenge CurrentChallenge;
     public LevelSettings LevelSettings;
     public struct RandomChallenge
