@@ -33,6 +33,6 @@ public class AlertScript
 
 	public void CheckState ()
 	{
-
+		MenuManager.Instance.CheckAlerts();
 	}
 }

@@ -30,6 +30,7 @@ public class Splash : MonoBehaviour
 	    // loading finishes.
 	    m_Async = SceneManager.LoadSceneAsync(SceneName);
         m_Async.allowSceneActivation = true;
+        StartCoroutine(Example());
 	}
 
     IEnumerator Example() {

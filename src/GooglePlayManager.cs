@@ -5,17 +5,17 @@ using UnityEngine.SocialPlatforms.GameCenter;
 /// <summary>
 /// Created lazily on first use of Instance, not tied to any scene object.
 /// </summary>
-public class GameCenterManager 
+public class GooglePlayManager 
 {
-	private static GameCenterManager s_Instance;
+	private static GooglePlayManager s_Instance;
 
-	public static GameCenterManager Instance
+	public static GooglePlayManager Instance
 	{
 		get
 		{
 			if (s_Instance == null)
 			{
-				s_Instance = new GameCenterManager();
+				s_Instance = new GooglePlayManager();
 			}
 			return s_Instance;
 		}
@@ -31,6 +31,12 @@ public class GameCenterManager
 	/// </summary>
 	public void Init()
 	{
+		// Only a player who signed out is left signed out at start; the first start signs in.
+		if (Account.Instance.HasLoggedIn() == 0 && Account.Instance.GetFirstLogin() == 1)
+		{
+			return;
+		}
+		Account.Instance.SetFirstLogin(1);
 		// Authenticate user to Game Center
 		Social.localUser.Authenticate(ProcessAuthentication);
 	}
@@ -39,6 +45,13 @@ public class GameCenterManager
 	{
 		// Authenticate user to Game Center
 		Social.localUser.Authenticate(ProcessAuthentication);
+	}
+
+	public void SignOut()
+	{
+		Social.SignOut();
+		Account.Instance.SetLoggedIn(0);
+		LoggedIn = false;
 	}
 
 	/// <summary>
@@ -95,15 +108,47 @@ public class GameCenterManager
 	/// <summary>
 	/// Shows the leaderboard UI
 	/// </summary>
-	public void ShowLb()
+	public void ShowLeaderboard()
 	{
 		GameCenterPlatform.ShowLeaderboardUI(LEADERBOARD, TimeScope.AllTime);
 	}
 
 
-	public void ShowSurvivalLb()
+	public void ShowSurvivalLeaderboard()
 	{
 		GameCenterPlatform.ShowLeaderboardUI(SURVIVAL_LEADERBOARD, TimeScope.AllTime);
+	}
+
+	public void UnlockAchievement(string id)
+	{
+		Social.ReportProgress(id, 100.0, (bool success) => {
+		});
+	}
+
+	public void IncrementAchievement(string id, int steps)
+	{
+		Social.IncrementProgress(id, steps, (bool success) => {
+		});
+	}
+
+	/// <summary>
+	/// The options' "Save": the account's progress goes to the service as the saved game.
+	/// </summary>
+	public void Save()
+	{
+		Social.SaveGame(Account.Instance.SaveAllData(), (bool success) => {
+		});
+	}
+
+	/// <summary>
+	/// The options' "Load": the saved game the player picks is put where ReadAllData reads it.
+	/// </summary>
+	public void ShowSaves()
+	{
+		Social.ShowSavedGamesUI((string data) => {
+			PlayerPrefs.SetString("DATA", data);
+			Account.Instance.ReadAllData();
+		});
 	}
 
 }

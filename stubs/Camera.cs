@@ -1,0 +1,66 @@
+// Stand-in for the Unity engine (Unity is not here): the camera draws nothing; a screen point
+// maps to a ray at the same x and y, looking down +z.
+namespace UnityEngine
+{
+	public class Camera : Behaviour
+	{
+		public float fieldOfView = 60f;
+
+		public int pixelWidth
+		{
+			get { return 1280; }
+		}
+
+		public int pixelHeight
+		{
+			get { return 720; }
+		}
+
+		/// <summary>The enabled camera tagged MainCamera; else the "Main Camera" object's camera.</summary>
+		public static Camera main
+		{
+			get
+			{
+				foreach (Camera c in Engine.SceneComponents<Camera>())
+				{
+					if (c.enabled && c.tag == "MainCamera")
+					{
+						return c;
+					}
+				}
+				GameObject go = GameObject.Find("Main Camera");
+				go.tag = "MainCamera";
+				return go.GetComponent<Camera>();
+			}
+		}
+
+		public Ray ScreenPointToRay(Vector3 position)
+		{
+			Ray ray = new Ray(new Vector3(position.x, position.y, transform.position.z), new Vector3(0f, 0f, 1f));
+			ray.m_FromPointer = true;
+			return ray;
+		}
+	}
+
+	public struct Ray
+	{
+		internal bool m_FromPointer;
+
+		public Vector3 origin;
+		public Vector3 direction;
+
+		public Ray(Vector3 origin, Vector3 direction)
+		{
+			this.origin = origin;
+			this.direction = direction;
+			m_FromPointer = false;
+		}
+	}
+
+	public struct RaycastHit
+	{
+		public Collider collider { get; internal set; }
+		public Vector3 point { get; internal set; }
+		public float distance { get; internal set; }
+	}
+}
