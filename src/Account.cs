@@ -623,7 +623,7 @@ public class Account
 
     public void SetCoinflipLuck(int luck)
     {
-        PlayerPrefs.SetInt(COINFLIP_LUCK, PlayerPrefs.GetInt(COINFLIP_LUCK) + luck);
+        PlayerPrefs.SetInt(COINFLIP_LUCK, luck);
     }
 
 	public void SetHighScore (int score)
@@ -1101,7 +1101,6 @@ public class Account
         SetHighScore(int.Parse(ss[0]));
         PlayerPrefs.SetInt(PERMANENT_LIVES, int.Parse(ss[1]));
         PlayerPrefs.SetInt(PERMANENT_BOMBS, int.Parse(ss[2]));
-        // SetCoinflipLuck adds the parsed value to the stored luck rather than replacing it.
         SetCoinflipLuck(int.Parse(ss[3]));
 
         for (int I = 0; I < StageManager.Instance.Stage.Length; I++)

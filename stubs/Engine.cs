@@ -265,7 +265,7 @@ namespace UnityEngine
 
 		internal static void AddRoot(GameObject go)
 		{
-			if (!s_Roots.Contains(go))
+			if (IndexOf(s_Roots, go) < 0)
 			{
 				s_Roots.Add(go);
 			}
@@ -273,7 +273,29 @@ namespace UnityEngine
 
 		internal static void RemoveRoot(GameObject go)
 		{
-			s_Roots.Remove(go);
+			Remove(s_Roots, go);
+		}
+
+		/// <summary>By reference: a destroyed object equals null and every other destroyed one.</summary>
+		internal static int IndexOf<T>(List<T> list, T item) where T : class
+		{
+			for (int i = 0; i < list.Count; i++)
+			{
+				if (ReferenceEquals(list[i], item))
+				{
+					return i;
+				}
+			}
+			return -1;
+		}
+
+		internal static void Remove<T>(List<T> list, T item) where T : class
+		{
+			int i = IndexOf(list, item);
+			if (i >= 0)
+			{
+				list.RemoveAt(i);
+			}
 		}
 
 		internal static GameObject FindOrCreate(string nameOrPath)
@@ -490,7 +512,7 @@ namespace UnityEngine
 			if (original is Component c)
 			{
 				GameObject copy = CloneObject(c.gameObject);
-				return copy.m_Components[c.gameObject.m_Components.IndexOf(c)];
+				return copy.m_Components[IndexOf(c.gameObject.m_Components, c)];
 			}
 			if (original is Material m)
 			{
@@ -511,7 +533,7 @@ namespace UnityEngine
 			GameObject copy;
 			try
 			{
-				Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+				Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 				copy = CopyTree(original, map);
 				foreach (KeyValuePair<Object, Object> pair in map)
 				{
@@ -603,7 +625,7 @@ namespace UnityEngine
 
 		internal static void QueueDestroy(Object obj)
 		{
-			if (!s_Destroys.Contains(obj))
+			if (IndexOf(s_Destroys, obj) < 0)
 			{
 				s_Destroys.Add(obj);
 			}
@@ -624,7 +646,7 @@ namespace UnityEngine
 					DestroyTree(go);
 					if (go.transform.m_Parent != null)
 					{
-						go.transform.m_Parent.m_Children.Remove(go.transform);
+						Remove(go.transform.m_Parent.m_Children, go.transform);
 					}
 					RemoveRoot(go);
 				}
@@ -635,7 +657,7 @@ namespace UnityEngine
 						continue;
 					}
 					DestroyComponent(c);
-					c.gameObject.m_Components.Remove(c);
+					Remove(c.gameObject.m_Components, c);
 				}
 				else
 				{

@@ -61,7 +61,6 @@ namespace UnityEngine
 				}
 				return m_Material;
 			}
-			set { m_Material = value; }
 		}
 	}
 

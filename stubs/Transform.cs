@@ -31,7 +31,7 @@ namespace UnityEngine
 			Vector3 world = position;
 			if (m_Parent != null)
 			{
-				m_Parent.m_Children.Remove(this);
+				Engine.Remove(m_Parent.m_Children, this);
 			}
 			else
 			{
