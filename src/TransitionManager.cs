@@ -32,6 +32,8 @@ public class TransitionManager
     public WorldStruct[] Worlds;
     public bool LevelLanded;
     public bool FirstRun;
+    // Set by Account.SetLivesAtStage when a stage is reached with more lives or bombs than its
+    // best; nothing shows them yet.
     public bool NewBestLives;
     public bool NewBestBombs;
 
