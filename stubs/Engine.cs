@@ -368,11 +368,9 @@ namespace UnityEngine
 
 		static GameObject FindByName(string name, bool activeOnly)
 		{
-			Stack<GameObject> stack = new Stack<GameObject>();
-			for (int i = s_Roots.Count - 1; i >= 0; i--)
-			{
-				stack.Push(s_Roots[i]);
-			}
+			// The newest root first: of two objects with one name, the one made last is found (the
+			// ball in play rather than the menu's ball).
+			Stack<GameObject> stack = new Stack<GameObject>(s_Roots);
 			while (stack.Count > 0)
 			{
 				GameObject go = stack.Pop();
