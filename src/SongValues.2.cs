@@ -90,45 +90,17 @@ public partial class SongValues
 	}
 
 	// The soundtracks are silent placeholders, so each song's spectrum is that of silence.
-	void Setup0 ()
+	void SetSilence (int song)
 	{
-		Songs[0].AverageValues = new float[] { 0f, 0f };
-		Songs[0].IsSet = true;
+		Songs[song].AverageValues = new float[] { 0f, 0f };
+		Songs[song].IsSet = true;
 	}
 
-	void Setup1 ()
-	{
-		Songs[1].AverageValues = new float[] { 0f, 0f };
-		Songs[1].IsSet = true;
-	}
-
-	void Setup2 ()
-	{
-		Songs[2].AverageValues = new float[] { 0f, 0f };
-		Songs[2].IsSet = true;
-	}
-
-	void Setup3 ()
-	{
-		Songs[3].AverageValues = new float[] { 0f, 0f };
-		Songs[3].IsSet = true;
-	}
-
-	void Setup4 ()
-	{
-		Songs[4].AverageValues = new float[] { 0f, 0f };
-		Songs[4].IsSet = true;
-	}
-
-	void Setup5 ()
-	{
-		Songs[5].AverageValues = new float[] { 0f, 0f };
-		Songs[5].IsSet = true;
-	}
-
-	void Setup6 ()
-	{
-		Songs[6].AverageValues = new float[] { 0f, 0f };
-		Songs[6].IsSet = true;
-	}
+	void Setup0 () { SetSilence(0); }
+	void Setup1 () { SetSilence(1); }
+	void Setup2 () { SetSilence(2); }
+	void Setup3 () { SetSilence(3); }
+	void Setup4 () { SetSilence(4); }
+	void Setup5 () { SetSilence(5); }
+	void Setup6 () { SetSilence(6); }
 }
