@@ -20,5 +20,4 @@ public class StartTests
 		Assert.DoesNotContain("Exception", output);
 		Assert.Equal(5, host.Pref("KEYS"));
 	}
-
 }
