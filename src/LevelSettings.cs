@@ -22,6 +22,7 @@ public class LevelSettings {
 		SetBasketPositions();
 		SetBallPositions();
 		SetSecondBallPositions();
+		SetAutoGoals();
 
 		// RemoveEmptyEntries drops blanks from stray or trailing commas, so every token is
 		// non-empty. It can therefore never match a null Name, and only spots whose position
