@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.CompilerServices;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -11,6 +12,13 @@ public class Host
 {
 	public string Output;
 	public readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+
+	/// <summary>The tests that call the game in-process keep its PlayerPrefs in a temp file too.</summary>
+	[ModuleInitializer]
+	internal static void UseTempPrefs()
+	{
+		Environment.SetEnvironmentVariable("PLAYERPREFS", new Host().PrefsFile);
+	}
 
 	/// <summary>Runs the host on the script's lines; the prefs file is kept across runs of one Host.</summary>
 	public string Run(string script, params string[] args)

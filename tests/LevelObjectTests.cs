@@ -12,11 +12,6 @@ public class LevelObjectTests
 {
 	const string Play = "wait 2; tap PLAY; wait 2; set Tiger(Clone) tag Ball; ";
 
-	static LevelObjectTests()
-	{
-		Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), "prefs-levelobjects-" + Guid.NewGuid().ToString("N") + ".txt"));
-	}
-
 	/// <summary>Every position that `show` printed for exactly this path, in order.</summary>
 	static List<Vector3> Positions(string output, string path)
 	{

@@ -7,14 +7,6 @@ using Xunit;
 /// <summary>The stage map with its keys, the shuffles of the world order, and the balls.</summary>
 public class MenuTests
 {
-	static MenuTests()
-	{
-		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PLAYERPREFS")))
-		{
-			Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt"));
-		}
-	}
-
 	/// <summary>The key timer's clock: seconds since 2017-01-01.</summary>
 	static int Now()
 	{

@@ -16,14 +16,6 @@ public class ModeTests
 	const string Miss = Throw + "wait 1; tap /Front; wait 0.5; ";
 	const string Ready = "attach Basket GoalScript; set Tiger(Clone) tag Ball; ";
 
-	static ModeTests()
-	{
-		if (Environment.GetEnvironmentVariable("PLAYERPREFS") == null)
-		{
-			Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt"));
-		}
-	}
-
 	[Fact]
 	public void FreeThrowsKeepStarsAndThunderPerLevelAndReplayTheTip()
 	{

@@ -10,11 +10,6 @@ public class OptionsTests
 {
 	const string Exception = @"Exception: .* \(in \w+\.";
 
-	static OptionsTests()
-	{
-		Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt"));
-	}
-
 	[Fact]
 	public void SoundAndMusicOffAreKeptAcrossStartsAndTheLinksOpen()
 	{

@@ -17,14 +17,6 @@ public class ServiceTests
 	const string Top100 = "tap /CONSTANTS/MENU/MAIN_HEADLINE/LeaderboardIcon; wait 2; ";
 	const string Cover = "/CONSTANTS/SUBMENU/CHECKPOINTS_MAIN/CHECKPOINTS/CHECKPOINT_0/STAGE_COVERS_0/COVERCOL_";
 
-	static ServiceTests()
-	{
-		if (Environment.GetEnvironmentVariable("PLAYERPREFS") == null)
-		{
-			Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt"));
-		}
-	}
-
 	/// <summary>The output without the sounds.</summary>
 	static string Said(string output)
 	{

@@ -5,11 +5,6 @@ using Xunit;
 
 public class ShopTests
 {
-	static ShopTests()
-	{
-		Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), "prefs-shop-" + Guid.NewGuid().ToString("N") + ".txt"));
-	}
-
 	[Fact]
 	public void ShopSellsLifeBombAndLuckForCoinsAndExtrasWhilePaused()
 	{
