@@ -84,7 +84,7 @@ public class AdsManager
     /// </summary>
     public bool MiniGameAvailable()
     {
-        return GetCurrentTime() >= Account.Instance.GetAdTargetTime();
+        return KeyManager.Instance.GetCurrentTime() >= Account.Instance.GetAdTargetTime();
     }
 
     /// <summary>
@@ -136,7 +136,7 @@ public class AdsManager
                 KeyManager.Instance.RefillKeys();
                 break;
             case AdType.MiniGame:
-                Account.Instance.SetAdTargetTime(GetCurrentTime() + TARGET_TIME);
+                Account.Instance.SetAdTargetTime(KeyManager.Instance.GetCurrentTime() + TARGET_TIME);
                 ActivateBox(false);
                 MenuManager.Instance.OpenMiniGame();
                 break;
@@ -180,14 +180,5 @@ public class AdsManager
         Object.Destroy(m_Box);
         m_Box = Object.Instantiate(Resources.Load("Prefabs/GiftBoxPro")) as GameObject;
         m_Box.SetActive(showing);
-    }
-
-    /// <summary>
-    /// Seconds since 2017-01-01 on the local device clock, the scale of the stored ad time.
-    /// </summary>
-    private int GetCurrentTime()
-    {
-        System.TimeSpan elapsedSpan = System.DateTime.Now - new System.DateTime(2017, 1, 1);
-        return (int)elapsedSpan.TotalSeconds;
     }
 }

@@ -358,7 +358,7 @@ public class KeyManager
     /// Seconds since 2017-01-01 on the local device clock. Every stored target time uses this same
     /// scale, so it must not change.
     /// </summary>
-    private int GetCurrentTime()
+    public int GetCurrentTime()
     {
         System.DateTime refDate = new System.DateTime(2017, 1, 1);
         System.DateTime curDate = System.DateTime.Now;
