@@ -56,7 +56,6 @@ public class AudioManager
     private AudioSource m_BasketPop;
     private AudioSource m_Spin;
     private AudioSource[] m_FxSources;      // the sources of SongValues.Effects slots 0 to 4
-    private float m_SfxVolume = 1f;
 
     public void Init()
     {
@@ -100,10 +99,8 @@ public class AudioManager
 
     public float SfxVolume
     {
-        get { return m_SfxVolume; }
         set
         {
-            m_SfxVolume = value;
             foreach (AudioSource source in m_AudioObject.GetComponentsInChildren<AudioSource>())
             {
                 source.volume = value;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (Unity is not here): the camera draws nothing; a screen point
-// maps to a ray at the same x and y, looking down +z.
+// maps to a ray from the same x and y.
 namespace UnityEngine
 {
 	public class Camera : Behaviour
@@ -36,25 +36,14 @@ namespace UnityEngine
 
 		public Ray ScreenPointToRay(Vector3 position)
 		{
-			Ray ray = new Ray(new Vector3(position.x, position.y, transform.position.z), new Vector3(0f, 0f, 1f));
-			ray.m_FromPointer = true;
-			return ray;
+			return new Ray { origin = new Vector3(position.x, position.y, transform.position.z) };
 		}
 	}
 
+	/// <summary>Only ScreenPointToRay makes one.</summary>
 	public struct Ray
 	{
-		internal bool m_FromPointer;
-
 		public Vector3 origin;
-		public Vector3 direction;
-
-		public Ray(Vector3 origin, Vector3 direction)
-		{
-			this.origin = origin;
-			this.direction = direction;
-			m_FromPointer = false;
-		}
 	}
 
 	public struct RaycastHit

@@ -28,11 +28,14 @@ namespace UnityEngine
 			get { return m_GameObject != null ? m_GameObject.name : base.name; }
 			set
 			{
-				if (m_GameObject != null && m_GameObject.name != value)
+				if (m_GameObject != null)
 				{
 					m_GameObject.name = value;
 				}
-				base.name = value;
+				else
+				{
+					base.name = value;
+				}
 			}
 		}
 
@@ -62,9 +65,9 @@ namespace UnityEngine
 		internal bool m_Awoken;
 		internal bool m_Started;
 
-		public Coroutine StartCoroutine(IEnumerator routine)
+		public void StartCoroutine(IEnumerator routine)
 		{
-			return Engine.StartCoroutine(this, routine);
+			Engine.StartCoroutine(this, routine);
 		}
 
 		/// <summary>Calls the method of that name after `time` seconds, then every `repeatRate` seconds.</summary>

@@ -33,7 +33,7 @@ namespace UnityEngine
 		public static bool QuitRequested { get; set; }
 
 		/// <summary>What Physics.Raycast of a pointer ray hits; null for nothing.</summary>
-		public static GameObject UnderPointer { get; set; }
+		internal static GameObject UnderPointer { get; private set; }
 
 		// ---- scenes ----
 
@@ -512,12 +512,6 @@ namespace UnityEngine
 				GameObject copy = CloneObject(c.gameObject);
 				return copy.m_Components[IndexOf(c.gameObject.m_Components, c)];
 			}
-			if (original is Material m)
-			{
-				Material copy = new Material { color = m.color };
-				copy.name = m.name + "(Clone)";
-				return copy;
-			}
 			Object other = original.ShallowCopy();
 			other.name = original.name + "(Clone)";
 			return other;
@@ -587,12 +581,11 @@ namespace UnityEngine
 		/// copied, as Unity copies what the inspector holds.</summary>
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
 		{
-			bool stand = from.GetType().Assembly == typeof(Engine).Assembly;
 			for (Type t = from.GetType(); t != typeof(Component) && t != typeof(Object); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (s_EngineFields.Contains(f.Name) || (!stand && !f.IsPublic && t.Assembly != typeof(Engine).Assembly) || f.IsInitOnly)
+					if (s_EngineFields.Contains(f.Name) || (!f.IsPublic && t.Assembly != typeof(Engine).Assembly) || f.IsInitOnly)
 					{
 						continue;
 					}
@@ -691,10 +684,9 @@ namespace UnityEngine
 		class Routine
 		{
 			public MonoBehaviour Owner;
-			public readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
-			public object Waiting;
+			public IEnumerator Body;
+			public WaitForSeconds Waiting;
 			public int Frame;
-			public Coroutine Handle = new Coroutine();
 		}
 
 		class Repeat
@@ -705,52 +697,36 @@ namespace UnityEngine
 			public float Rate;
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+		internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			Routine r = new Routine { Owner = owner, Frame = s_Frame };
-			r.Stack.Push(routine);
+			Routine r = new Routine { Owner = owner, Body = routine, Frame = s_Frame };
 			s_Routines.Add(r);
 			Advance(r);
-			return r.Handle;
 		}
 
-		/// <summary>Runs the routine up to its next yield.</summary>
+		/// <summary>Runs the routine up to its next yield; a WaitForSeconds counts from there.</summary>
 		static void Advance(Routine r)
 		{
-			while (r.Stack.Count > 0)
+			bool more;
+			try
 			{
-				IEnumerator top = r.Stack.Peek();
-				bool more;
-				try
-				{
-					more = top.MoveNext();
-				}
-				catch (Exception e)
-				{
-					Report(e, r.Owner, IteratorName(top));
-					r.Stack.Clear();
-					break;
-				}
-				if (!more)
-				{
-					r.Stack.Pop();
-					continue;
-				}
-				object current = top.Current;
-				if (current is IEnumerator nested)
-				{
-					r.Stack.Push(nested);
-					continue;
-				}
-				if (current is WaitForSeconds wait)
-				{
-					wait.m_Until = Time.time + wait.m_Seconds;
-				}
-				r.Waiting = current;
+				more = r.Body.MoveNext();
+			}
+			catch (Exception e)
+			{
+				Report(e, r.Owner, IteratorName(r.Body));
+				more = false;
+			}
+			if (!more)
+			{
+				s_Routines.Remove(r);
 				return;
 			}
-			r.Handle.m_Done = true;
-			s_Routines.Remove(r);
+			r.Waiting = r.Body.Current as WaitForSeconds;
+			if (r.Waiting != null)
+			{
+				r.Waiting.m_Until = Time.time + r.Waiting.m_Seconds;
+			}
 		}
 
 		/// <summary>"Example" for the compiler's "&lt;Example&gt;d__5".</summary>
@@ -774,8 +750,7 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				YieldInstruction wait = r.Waiting as YieldInstruction;
-				if (wait == null || wait.Ready)
+				if (r.Waiting == null || Time.time >= r.Waiting.m_Until)
 				{
 					r.Frame = s_Frame;
 					Advance(r);
@@ -815,7 +790,6 @@ namespace UnityEngine
 				if (op.m_Elapsed >= SceneLoadSeconds && op.allowSceneActivation)
 				{
 					s_Loads.Remove(op);
-					FlushDestroys();
 					LoadScene(op.m_Scene);
 					op.m_Done = true;
 				}
@@ -835,11 +809,7 @@ namespace UnityEngine
 			}
 			try
 			{
-				object result = m.Invoke(b, args);
-				if (result is IEnumerator routine)
-				{
-					StartCoroutine(b, routine);
-				}
+				m.Invoke(b, args);
 			}
 			catch (TargetInvocationException e)
 			{

@@ -24,25 +24,11 @@ namespace UnityEngine
 			this.name = name;
 			m_InScene = inScene;
 			m_Transform = new Transform();
-			m_Transform.name = name;
 			m_Transform.m_GameObject = this;
 			m_Components.Add(m_Transform);
 			if (inScene)
 			{
 				Engine.AddRoot(this);
-			}
-		}
-
-		public override string name
-		{
-			get { return base.name; }
-			set
-			{
-				base.name = value;
-				foreach (Component c in m_Components)
-				{
-					c.name = value;
-				}
 			}
 		}
 
@@ -103,7 +89,6 @@ namespace UnityEngine
 				return null;
 			}
 			Component c = (Component)Activator.CreateInstance(type);
-			c.name = name;
 			c.m_GameObject = this;
 			m_Components.Add(c);
 			Engine.ComponentAdded(c);

@@ -52,11 +52,6 @@ namespace UnityEngine
 			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 		}
 
-		public override string ToString()
-		{
-			return name + " (" + GetType().Name + ")";
-		}
-
 		/// <summary>Takes effect at the end of the frame; OnDestroy is called then.</summary>
 		public static void Destroy(Object obj)
 		{

@@ -16,7 +16,7 @@ namespace UnityEngine
 		{
 			hitInfo = new RaycastHit();
 			GameObject under = Engine.UnderPointer;
-			if (!ray.m_FromPointer || !under || !under.activeInHierarchy)
+			if (!under || !under.activeInHierarchy)
 			{
 				return false;
 			}

@@ -95,10 +95,5 @@ namespace UnityEngine
 			float n = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
 			return n > 0f ? new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n) : identity;
 		}
-
-		public override string ToString()
-		{
-			return eulerAngles.ToString();
-		}
 	}
 }

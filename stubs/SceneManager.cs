@@ -3,7 +3,7 @@
 // registered under that name is built (see Engine).
 namespace UnityEngine
 {
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		internal string m_Scene;
 		internal float m_Elapsed;
@@ -15,11 +15,6 @@ namespace UnityEngine
 		public float progress
 		{
 			get { return m_Done ? 1f : Mathf.Min(0.9f, 0.9f * m_Elapsed / Engine.SceneLoadSeconds); }
-		}
-
-		internal override bool Ready
-		{
-			get { return m_Done; }
 		}
 	}
 }

@@ -3,39 +3,17 @@
 // test may raise it itself.
 using System;
 
-namespace Soomla
-{
-	public class SoomlaEntity<T>
-	{
-		public string Name;
-		private string m_ID;
-
-		public SoomlaEntity(string name, string id)
-		{
-			Name = name;
-			m_ID = id;
-		}
-
-		public string ID
-		{
-			get { return m_ID; }
-		}
-	}
-}
-
 namespace Soomla.Store
 {
-	public class VirtualItem : SoomlaEntity<VirtualItem>
+	public class PurchasableVirtualItem
 	{
-		public VirtualItem(string name, string id) : base(name, id)
-		{
-		}
-	}
+		public readonly string Name;
+		public readonly string ID;
 
-	public class PurchasableVirtualItem : VirtualItem
-	{
-		public PurchasableVirtualItem(string name, string id) : base(name, id)
+		public PurchasableVirtualItem(string name, string id)
 		{
+			Name = name;
+			ID = id;
 		}
 	}
 
@@ -54,10 +32,9 @@ namespace Soomla.Store
 			get { return s_Items != null; }
 		}
 
-		public static bool Initialize(IStoreAssets storeAssets)
+		public static void Initialize(IStoreAssets storeAssets)
 		{
 			s_Items = storeAssets.GetItems();
-			return true;
 		}
 
 		public static void RestoreTransactions()
