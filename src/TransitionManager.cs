@@ -266,6 +266,20 @@ public class TransitionManager
             {
                 TigerManager.Instance.ReloadBall();
             }
+            // A new stage's shortfall against its best lives and bombs, left in the HUD by
+            // Account.SetLivesAtStage, is handed out now. AddLives chains into the bombs.
+            if (TigerManager.Instance.NewStage)
+            {
+                TigerManager.Instance.NewStage = false;
+                if (HUDManager.Instance.ExtraLives > 0)
+                {
+                    HUDManager.Instance.AddLives();
+                }
+                else if (HUDManager.Instance.ExtraBombs > 0)
+                {
+                    HUDManager.Instance.AddBombs();
+                }
+            }
             LevelLanded = true;
             CurrentState = State.No;
         }

@@ -47,6 +47,15 @@ public class RunTests
 		Assert.Equal(2, host.Pref("HIGHSCORE"));
 		Assert.Equal(2, host.Pref("COMBO_BEST"));
 		Assert.DoesNotContain("Exception", output);
+
+		// A new stage's shortfall against its best comes when its first level lands. A miss after
+		// every third goal keeps the combo from a bonus round: 12 lives and no bomb reach stage 1.
+		host = Seeded("PERMANENT_LIVES\ti\t20\nLIVES_AT_STAGE_1\ti\t40\nBOMBS_AT_STAGE_1\ti\t2\n");
+		output = host.Run(Play + Times(Times(Goal, 3) + Miss, 8) + "show " + Lives + "; " + Goal + "wait 6; " + Show);
+		Assert.Equal(new[] { "12", "40" }, Shown(output, Lives));
+		Assert.Equal(new[] { "2" }, Shown(output, Bombs));
+		Assert.Equal(new[] { "25" }, Shown(output, Score));
+		Assert.Equal(40, host.Pref("LIVES_AT_STAGE_1"));
 	}
 
 	[Fact]
