@@ -1094,7 +1094,8 @@ public class Account
     public void ReadAllData()
     {
         string data = PlayerPrefs.GetString("DATA");
-        string[] ss = data.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+        // Empty entries are kept, so the balls and spots stay in their places when either is empty.
+        string[] ss = data.Split(new char[] { '|' });
         string[] lives = ss[4].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         string[] bombs = ss[5].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
@@ -1102,6 +1103,8 @@ public class Account
         PlayerPrefs.SetInt(PERMANENT_LIVES, int.Parse(ss[1]));
         PlayerPrefs.SetInt(PERMANENT_BOMBS, int.Parse(ss[2]));
         SetCoinflipLuck(int.Parse(ss[3]));
+        PlayerPrefs.SetString(BALLS_DISCOVERED, ss[6]);
+        PlayerPrefs.SetString(SPOTS_DISCOVERED, ss[7]);
 
         for (int I = 0; I < StageManager.Instance.Stage.Length; I++)
         {

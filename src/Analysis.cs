@@ -117,17 +117,17 @@ public class Analysis :  MonoBehaviour
 				int iteration = UnityEngine.Random.Range(0, m_AvailableTracks.Count);
 				m_PlaylistIterator = m_AvailableTracks[iteration];
 				m_AvailableTracks.Remove(m_AvailableTracks[iteration]);
-				// When the pool empties it is refilled with every track and track 0 is taken out
-				// again, so track 0 starts each new cycle.
+				// When the pool empties it is refilled with every track and the track just drawn
+				// is taken out again, so it plays now and not twice in the new cycle.
 				if(m_AvailableTracks.Count == 0)
 				{
 					for(int i = 0; i < NUM_OF_TRACKS; i++)
 					{
 						m_AvailableTracks.Add(i);
 					}
-					iteration = 0;
+					iteration = m_PlaylistIterator;
 					m_PlaylistIterator = m_AvailableTracks[iteration];
-					// Remove(int) removes the value 0, which equals index 0 only because the list
+					// Remove(int) removes the value, which equals its index only because the list
 					// was just refilled in order.
 					m_AvailableTracks.Remove(iteration);
 				}

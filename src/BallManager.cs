@@ -271,7 +271,9 @@ public class BallManager
 		public void UnlockAll()
 		{
 			for (int i = 0; i < 30; i++) {
-				m_UnlockedBalls.Add(i);
+				if (!m_UnlockedBalls.Contains(i)) {
+					m_UnlockedBalls.Add(i);
+				}
 			}
 		}
 

@@ -143,19 +143,20 @@ public class CameraManager
             MenuManager.Instance.ActivateMenu(true);
         }
         // A ratio exactly on an entry's MinRatio matches the earlier pair first, as its upper end.
-        // There nextDiff is 0, so the upper entry's view is used unchanged. A ratio above 2.1
-        // matches no pair and leaves the fitted values untouched.
+        // There nextDiff is 0, so the upper entry's view is used unchanged. A ratio above 2.1 is
+        // fitted as 2.1, the last entry.
+        float ratio = Mathf.Min(AspectRatio, m_Camera[m_Camera.Length - 1].MinRatio);
         for (var i = 0; i < m_Camera.Length - 1; i++)
         {
-            if (AspectRatio >= m_Camera[i].MinRatio && AspectRatio <= m_Camera[i + 1].MinRatio)
+            if (ratio >= m_Camera[i].MinRatio && ratio <= m_Camera[i + 1].MinRatio)
             {
                 RatioIndex = i;
                 // Relative distance to each end, not the position between them. The result stays
                 // near 0 or 1. For example, 1.5 lies between 1.43 and 1.6: diff = 0.07/1.465 ≈
                 // 0.048 and nextDiff = 0.1/1.55 ≈ 0.065. So t = 0.048 and the field of view is
                 // about 19.9.
-                float diff = Mathf.Abs(AspectRatio - m_Camera[i].MinRatio) / ((AspectRatio + m_Camera[i].MinRatio) / 2);
-                float nextDiff = Mathf.Abs(AspectRatio - m_Camera[i + 1].MinRatio) / ((AspectRatio + m_Camera[i + 1].MinRatio) / 2);
+                float diff = Mathf.Abs(ratio - m_Camera[i].MinRatio) / ((ratio + m_Camera[i].MinRatio) / 2);
+                float nextDiff = Mathf.Abs(ratio - m_Camera[i + 1].MinRatio) / ((ratio + m_Camera[i + 1].MinRatio) / 2);
                 // Closer to the upper entry: t = 1 - nextDiff. For example, 1.77 gives nextDiff ≈
                 // 0.0044, so t ≈ 0.996.
                 if (nextDiff < diff)
@@ -211,6 +212,12 @@ public class CameraManager
 
     public void Update()
     {
+        // A rotated device or resized window is fitted again, in every state.
+        if (Camera.main.pixelWidth != m_CurrentWidth || Camera.main.pixelHeight != m_CurrentHeight)
+        {
+            CheckRatio();
+        }
+
         // While the game is paused, the ball cannot force MoveUp, so a fade requested through
         // SetState is not overridden each frame.
         if (GameManager.CurrentGameState == GameManager.GameState.MainGame && TigerManager.Instance.Ball != null)

@@ -61,6 +61,8 @@ public class Dance : MonoBehaviour
         m_StartRot = GetComponent<Renderer>().transform.rotation.eulerAngles;
         m_StartScale = GetComponent<Renderer>().transform.localScale;
         m_PreviousRot.eulerAngles = m_StartRot;
+        m_PreviousPos = transform.position;
+        m_TargetPos = m_PreviousPos;
         // With RotatingValue 0.5 this gives about 7.85 degrees, and the arc is capped at
         // ArcLength.
         float rot = Mathf.PI * 5f * Analysis.RotatingValue;

@@ -1212,14 +1212,17 @@ public class HUDManager {
     }
     /// <summary>
     /// Animates one extra-life step per loop. The life flies from m_ExtraLifeWaitPos to the counter
-    /// over about 0.57 s and adds a batch on landing. At 100 lives it stops and discards the
-    /// remainder.
+    /// over about 0.57 s and adds a batch on landing. At 100 lives it stops, discards the
+    /// remaining lives and hands pending bombs to AddBomb.
     /// </summary>
     void AddLife() {
         if (m_LifeAddTimer == 0f) {
             if (TigerManager.Instance.Lives >= 100) {
                 m_AddLife = false;
                 ExtraLives = 0;
+                if (ExtraBombs > 0) {
+                    m_AddBomb = true;
+                }
                 return;
             }
             if (BonusShowing) {

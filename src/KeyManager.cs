@@ -135,6 +135,9 @@ public class KeyManager
             if(m_Showing && delta == 0 && TARGET_TIME - nextTime < 5.0f) {
                 AddKey();
                 ResetTimer();
+                if(KeysNum == START_KEYS) {
+                    HideTimers();
+                }
             } else {
                 KeysNum += 1;
                 KeysNum += delta;

@@ -5,9 +5,9 @@ public class LockBalls : MonoBehaviour
     bool m_Done = false;
     void Start()
     {
-        // The second assignment replaces the first, so only x stays frozen before launch.
+        // Both x and z stay frozen before launch.
         transform.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionZ;
-        transform.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionX;
+        transform.GetComponent<Rigidbody>().constraints |= RigidbodyConstraints.FreezePositionX;
     }
 
     void Update()

@@ -175,6 +175,7 @@ public class MenuManager
 	
 	public LockType Lock;
 	bool m_ScaleProButton;
+	float m_ScaleLockTimer;
 	
 	public bool StageMapSeen;
 	bool m_StageArrowSeen;
@@ -933,32 +934,33 @@ public class MenuManager
 	
 	
 	/// <summary>
-	/// Pulses the unlock button from 1 to 1.05 and back. Each half runs at 4 per second, so the
-	/// whole pulse takes 0.5 s. The values 1.1 and 2 are phase markers, and the exact float
+	/// Pulses the unlock button from 1 to 1.05 and back, on its own timer so that a menu transition
+	/// started during the pulse keeps its own. Each half runs at 4 per second, so the whole pulse
+	/// takes 0.5 s. The values 1.1 and 2 are phase markers, and the exact float
 	/// compares work because Mathf.Min clamps to exactly 1 and 2.
 	/// </summary>
 	void ScaleLockButton()
 	{
-        if (m_LerpTimer < 1f)
+        if (m_ScaleLockTimer < 1f)
 		{
-			m_LerpTimer = Mathf.Min(1f, m_LerpTimer + Time.deltaTime * 4.0f);
-            m_UnlockButton.transform.localScale = Vector3.Lerp(Vector3.one,new Vector3(1.05f,1.05f,1f), m_LerpTimer);
+			m_ScaleLockTimer = Mathf.Min(1f, m_ScaleLockTimer + Time.deltaTime * 4.0f);
+            m_UnlockButton.transform.localScale = Vector3.Lerp(Vector3.one,new Vector3(1.05f,1.05f,1f), m_ScaleLockTimer);
 		}
 		
-		if (m_LerpTimer == 1f)
+		if (m_ScaleLockTimer == 1f)
 		{
-			m_LerpTimer = 1.1f;
+			m_ScaleLockTimer = 1.1f;
 		}
 		
-		if (m_LerpTimer > 1f)
+		if (m_ScaleLockTimer > 1f)
 		{
-			m_LerpTimer = Mathf.Min(2f, m_LerpTimer + Time.deltaTime * 4.0f);
-			m_UnlockButton.transform.localScale = Vector3.Lerp(new Vector3(1.05f,1.05f,1f), Vector3.one, m_LerpTimer -1);
+			m_ScaleLockTimer = Mathf.Min(2f, m_ScaleLockTimer + Time.deltaTime * 4.0f);
+			m_UnlockButton.transform.localScale = Vector3.Lerp(new Vector3(1.05f,1.05f,1f), Vector3.one, m_ScaleLockTimer -1);
 		}
 		
-		if (m_LerpTimer == 2f)
+		if (m_ScaleLockTimer == 2f)
 		{
-			m_LerpTimer = 0f;
+			m_ScaleLockTimer = 0f;
             m_ScaleProButton = false;
 		}
 	}

@@ -426,8 +426,8 @@ public class MinigameManager
             m_Boxes[m_CurrentBox].BoxObject.SetActive(false);
             m_BallName.text = "" + TigerManager.Instance.BallName;
 
-            // The class label and colour scheme follow BallManager's CurrentClass as it stands
-            // after Run's draws.
+            // The class label and colour scheme follow BallManager's CurrentClass, which
+            // GetBallName above set to the revealed ball's class.
             if (BallManager.Instance.CurrentClass == BallManager.Class.Normal)
             {
                 m_BallClass.text = string.Empty;

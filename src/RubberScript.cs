@@ -197,9 +197,8 @@ public class RubberScript : MonoBehaviour
 		ShowShadow();
 
 		VelocityY = m_Body.velocity.y;
-		// Product of the two components, so any leftward or downward motion with the other
-		// positive gives NaN.
-		AverageVelocity = Mathf.Sqrt(m_Body.velocity.y * m_Body.velocity.x);
+		// Geometric mean of the two components' sizes, whatever their directions.
+		AverageVelocity = Mathf.Sqrt(Mathf.Abs(m_Body.velocity.y * m_Body.velocity.x));
 
 		if(GameManager.CurrentGameState == GameManager.GameState.MainGame)
 		{
@@ -317,8 +316,9 @@ public class RubberScript : MonoBehaviour
 									transform.localScale = transform.localScale * 0.75f;
 									m_Clone.transform.position = new Vector3(transform.position.x, transform.position.y + 0.5f, transform.position.z);
 									// Collisions stay off until RunMiniTimer ends so the two do
-									// not push apart on spawn.
-									Physics.IgnoreCollision (m_Clone.GetComponent<Collider>(), GetComponent<Collider>(), true);
+									// not push apart on spawn; once launched, no timer is left to
+									// turn them back on.
+									Physics.IgnoreCollision (m_Clone.GetComponent<Collider>(), GetComponent<Collider>(), MiniTimerStarted);
 									AudioManager.Instance.Play(AudioManager.GameAudio.Bubble, 0.0f);
 								}
 							}

@@ -12,7 +12,7 @@ public class ScaleCoinScript : MonoBehaviour {
 
 	/// <summary>
 	/// Static flag, so setting it scales every ScaleCoinScript at once; the first one to finish
-	/// clears it for all.
+	/// clears it for all, and each one already pulsing finishes its own pulse.
 	/// </summary>
 	public static bool Scale;
 
@@ -29,7 +29,7 @@ public class ScaleCoinScript : MonoBehaviour {
 	void Update ()
     {
 
-		if (Scale)
+		if (Scale || m_Timer > 0.0f)
         {
 			if(m_Timer < 1.0f)
             {

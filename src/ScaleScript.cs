@@ -13,6 +13,7 @@ public class ScaleScript : MonoBehaviour {
 
 	Vector3 m_StartScale;
 	Vector3 m_TargetScale;
+	Vector3 m_OriginalScale;
 
 
 	// Use this for initialization
@@ -25,6 +26,7 @@ public class ScaleScript : MonoBehaviour {
 
 		m_Size = Size;
 		m_StartScale = transform.localScale;
+		m_OriginalScale = m_StartScale;
 		m_TargetScale = m_StartScale * m_Size;
 
 	}
@@ -32,11 +34,12 @@ public class ScaleScript : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		// Changing Size during play sets a new target from the scale saved in Start.
+		// Changing Size during play pulses again from the scale saved in Start.
 		if (Size != m_Size) // then new size has been set
         {
 			m_Size = Size;
-			m_TargetScale = m_StartScale * m_Size;
+			m_StartScale = m_OriginalScale;
+			m_TargetScale = m_OriginalScale * m_Size;
 		}
 
 

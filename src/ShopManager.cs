@@ -200,12 +200,6 @@ public class ShopManager
         Store = GameObject.Find("/CONSTANTS/SUBMENU/STORE");
         m_CoinShop = GameObject.Find("/CONSTANTS/SUBMENU/IN_APP_STORE");
 
-        // The coin shop is reset to the origin before it is hidden, because GoToCoins shows it in
-        // place and never moves it.
-        Store.SetActive(false);
-        m_CoinShop.transform.localPosition = Vector3.zero;
-        m_CoinShop.SetActive(false);
-      
         TotalCoins = GameObject.Find("/CONSTANTS/SUBMENU/STORE/TOTALCOINS");
         m_CoinsTextMesh = TotalCoins.GetComponent<tk2dTextMesh>();
 
@@ -260,6 +254,13 @@ public class ShopManager
         m_AddedCoins = GameObject.Find("/CONSTANTS/SUBMENU/STORE/TOTALCOINS/AddedCoins");
         m_AddedCoinsText = m_AddedCoins.GetComponent<tk2dTextMesh>();
         m_AddedCoins.SetActive(false);
+
+        // Hidden only once their children are found. The coin shop is reset to the origin before
+        // it is hidden, because GoToCoins shows it in place and never moves it.
+        Store.SetActive(false);
+        m_CoinShop.transform.localPosition = Vector3.zero;
+        m_CoinShop.SetActive(false);
+      
         // Needs the consumable objects found above, because it toggles their price tags, locks and
         // equipped marks.
         SetConsumables();

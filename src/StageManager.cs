@@ -467,7 +467,7 @@ public class StageManager
 	{
 		if(m_SlideLerpTimer == 0)
 		{
-			TransitionManager.Instance.ChangeColours(Stage[CheckpointPosition].Worlds[0]);
+			TransitionManager.Instance.ChangeColours(Stage[MenuManager.Instance.SelectedCheckpoint].Worlds[0]);
 		}
 		
 		if(m_SlideLerpTimer < 1)
@@ -602,7 +602,7 @@ public class StageManager
 		MenuManager.Instance.CurrentAction = MenuManager.MenuAction.ReturnFromCheckpoints;
 		ClickedOnCover = true;
 		
-		TransitionManager.Instance.ChangeColours(Stage[m_ClickedStage].Worlds[0]);
+		TransitionManager.Instance.ChangeColours(Stage[MenuManager.Instance.SelectedCheckpoint].Worlds[0]);
 	}
 	
 	private void CheckpointsMenuInput()
@@ -781,12 +781,14 @@ public class StageManager
 										case(TigerManager.GameMode.InGameChallenge):
 										{
 											m_ClickedStage = i;
-											m_ClickedWorld = a;
+											// Cover a shows world a + 5i; its place in the order
+											// is where that world stands in Worlds.
+											m_ClickedWorld = Stage[i].Worlds.IndexOf(a + (5 * i));
 											
 											// Tapping the front cover starts that checkpoint.
 											// Tapping another cover only reorders, and only after
 											// a pure tap.
-											if(a == 0)
+											if(m_ClickedWorld == 0)
 											{
 												AudioManager.Instance.PlayClick();
 												MenuManager.Instance.SelectedCheckpoint = i;

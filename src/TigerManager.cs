@@ -418,7 +418,6 @@ public class TigerManager
             else
             if (ShopManager.Instance.ConsuBombs > 0)
             {
-                Bombs += ShopManager.Instance.ConsuBombs;
                 HUDManager.Instance.ExtraBombs += ShopManager.Instance.ConsuBombs;
                 HUDManager.Instance.AddBombs();
                 ShopManager.Instance.ConsuBombs = 0;

@@ -6,15 +6,10 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60f;
 
-		public int pixelWidth
-		{
-			get { return 1280; }
-		}
+		/// <summary>The screen: 1280×720, until a test turns the device or resizes the window.</summary>
+		public int pixelWidth { get; set; } = 1280;
 
-		public int pixelHeight
-		{
-			get { return 720; }
-		}
+		public int pixelHeight { get; set; } = 720;
 
 		/// <summary>The enabled camera tagged MainCamera; else the "Main Camera" object's camera.</summary>
 		public static Camera main

@@ -75,7 +75,7 @@ public class LevelObjectTests
 		}
 
 		Time.timeScale = 1f;
-		GameObject pulse = new GameObject("Pulse"), icon = new GameObject("CoinIcon"), spinner = new GameObject("Spinner");
+		GameObject pulse = new GameObject("Pulse"), icon = new GameObject("CoinIcon"), spinner = new GameObject("Spinner"), icon2 = new GameObject("CoinIcon2");
 		ScaleScript scale = pulse.AddComponent<ScaleScript>();
 		scale.Size = 2f;
 		scale.Speed = 2f;
@@ -83,6 +83,7 @@ public class LevelObjectTests
 		coin.TargetScale = new Vector3(3f, 3f, 3f);
 		coin.TargetRot = new Vector3(0f, 0f, 20f);
 		spinner.AddComponent<RotateScript>().Speed = 90f;
+		icon2.AddComponent<ScaleCoinScript>().TargetScale = new Vector3(3f, 3f, 3f);
 		ScaleCoinScript.Scale = false;
 		Engine.Step(0.25f);
 		Assert.Equal(1.5f, pulse.transform.localScale.x, 3);
@@ -94,12 +95,18 @@ public class LevelObjectTests
 		Assert.Equal(10f, icon.transform.rotation.eulerAngles.z, 1);
 		Engine.Step(0.25f);
 		Engine.Step(0.25f);
-		// The pulse turns back at Size; the coin icon pops once and tilts the other way next time.
+		// The pulse turns back at Size; the coin icons pop once, each to its end, and tilt the other
+		// way next time.
 		Assert.Equal(1.5f, pulse.transform.localScale.x, 3);
 		Assert.Equal(Vector3.one, icon.transform.localScale);
+		Assert.Equal(Vector3.one, icon2.transform.localScale);
 		Assert.False(ScaleCoinScript.Scale);
 		Assert.Equal(-20f, coin.TargetRot.z);
-		Clean(pulse, icon, spinner);
+		// A new Size pulses from the first scale, not from the one the pulse had reached.
+		scale.Size = 3f;
+		Engine.Step(0.25f);
+		Assert.Equal(3f, pulse.transform.localScale.x, 3);
+		Clean(pulse, icon, spinner, icon2);
 	}
 
 	[Fact]
@@ -221,7 +228,8 @@ public class LevelObjectTests
 		Engine.Step(1f / 60f);
 		Predicate<GameObject> isShadow = go => go.name == "BallShadow(Clone)";
 		int shadows = Engine.ActiveObjects().FindAll(isShadow).Count;
-		Assert.Equal(RigidbodyConstraints.FreezePositionX, body.constraints);
+		// Before the throw both x and z are frozen.
+		Assert.Equal(RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ, body.constraints);
 		Assert.Equal(0f, twin.GetComponent<Collider>().material.bounciness);
 		// At the throw the twin flies off against the ball's force, bouncy and free sideways.
 		RubberScript.Force = new Vector2(100f, 200f);
@@ -241,6 +249,16 @@ public class LevelObjectTests
 		RubberScript.Launched = false;
 		Clean(twin, alien);
 		Assert.Equal(shadows - 2, Engine.ActiveObjects().FindAll(isShadow).Count);
+
+		// The ball's average speed is the geometric mean of its two speeds, whichever way it moves.
+		GameObject thrown = new GameObject("Thrown");
+		Rigidbody thrownBody = thrown.AddComponent<Rigidbody>();
+		thrown.AddComponent<RubberScript>();
+		Engine.Step(1f / 60f);
+		thrownBody.velocity = new Vector3(-3f, 12f, 0f);
+		Engine.Step(1f / 60f);
+		Assert.Equal(6f, RubberScript.AverageVelocity, 4);
+		Clean(thrown);
 	}
 
 	[Fact]

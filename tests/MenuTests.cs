@@ -73,6 +73,11 @@ public class MenuTests
 		Assert.Equal("(-28.50, -3.00, 0.00)", Pos(output, Cover(0, 3)));
 		Assert.Equal("(-25.50, -3.00, 0.00)", Pos(output, Cover(0, 0)));
 		Assert.Equal(0, host.Pref("SHUFFLE_PREF"));
+
+		// A cover that a reorder moved from the front is found by its world, and goes first again.
+		output += host.Run("wait 2; tap SIGN; wait 1; tap " + Cover(0, 3) + "; wait 1; tap " + Cover(0, 0) + "; wait 1; show /CONSTANTS/SUBMENU");
+		Assert.Equal("(-28.50, -3.00, 0.00)", Pos(output, Cover(0, 0)));
+		Assert.Equal("(-25.50, -3.00, 0.00)", Pos(output, Cover(0, 3)));
 		Assert.DoesNotContain("Exception", output);
 	}
 

@@ -54,6 +54,25 @@ public class OptionsTests
 		Assert.True(float.Parse(shown[1].Substring(10).Split(',')[0]) > 0.05f, shown[1]);
 		Assert.Contains("Audio: SignHit", output);
 		Assert.DoesNotMatch(Exception, output);
+
+		// Scenery placed away from the origin dances around its own place.
+		GameManager.CurrentGameState = GameManager.GameState.Menu;
+		Dance.StopDance = false;
+		Analysis.RotatingValue = Analysis.ScalingValue = 1f;
+		GameObject tree = new GameObject("Tree");
+		tree.transform.position = new Vector3(5f, 2f, 0f);
+		Dance dance = tree.AddComponent<Dance>();
+		dance.Move = true;
+		dance.MovementSpeed = 60f;
+		for (int i = 0; i < 4; i++)
+		{
+			Engine.Step(1f / 60f);
+		}
+		Assert.Equal(new Vector2(5f, 2f), (Vector2)tree.transform.position);
+		Assert.InRange(tree.transform.position.z, 0f, 0.2f);
+		Analysis.RotatingValue = Analysis.ScalingValue = 0f;
+		UnityEngine.Object.Destroy(tree);
+		Engine.Step(1f / 60f);
 	}
 
 	[Fact]

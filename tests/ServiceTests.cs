@@ -146,17 +146,24 @@ public class ServiceTests
 	public void SaveThenLoadBringsBackTheSavedProgress()
 	{
 		var host = new Host();
-		File.WriteAllText(host.PrefsFile, "TOTAL_MONEY\ti\t1000\n");
+		File.WriteAllText(host.PrefsFile, "TOTAL_MONEY\ti\t1000\nBALLS_DISCOVERED\ts\t5,\nSPOTS_DISCOVERED\ts\t0.3.1,\n");
+		const string ball = "/CONSTANTS/MENU/MenuBalls/Tiger(Clone)";
 		string output = host.Run("wait 3; " + Top100 + "tap /CONSTANTS/SUBMENU/TOP100/Save; tap BACKBUTTON; wait 2; " + Shop
-			+ "tap BuyLife; wait 2; show /CONSTANTS/SUBMENU/STORE/PermaLives; key escape; wait 2; " + Top100 + "tap /CONSTANTS/SUBMENU/TOP100/Load; wait 1; "
+			+ "tap BuyLife; wait 2; show /CONSTANTS/SUBMENU/STORE/PermaLives; key escape; wait 2; "
+			+ "set " + ball + " tag MenuBalls; tap " + ball + "; wait 1; tap Button; wait 1; tap Button; wait 3; tap BACKBUTTON; wait 1; tap BACKBUTTON; wait 1; "
+			+ Top100 + "tap /CONSTANTS/SUBMENU/TOP100/Load; wait 1; "
 			+ "tap /CONSTANTS/SUBMENU/TOP100/PlayIcon; tap /CONSTANTS/SUBMENU/TOP100/Load; wait 1");
 		Assert.DoesNotContain("Exception:", output);
 		Assert.Contains("Social: game saved: 0|5|0|50|5,0,", output);
+		Assert.Contains("|5,|0.3.1,", output);
 		Assert.Equal("6/20", host.Text("/CONSTANTS/SUBMENU/STORE/PermaLives"));
 		Assert.Contains("Saved games: 0|5|0|50|5,0,", output);
 		Assert.EndsWith("Social: signed out\nSaved games: not signed in", Said(output));
 		Assert.Equal(5, host.Pref("PERMANENT_LIVES"));
-		Assert.Equal(800, host.Pref("TOTAL_MONEY"));
+		Assert.Equal(300, host.Pref("TOTAL_MONEY"));
+		// The ball drawn after the save is not in the restored progress; the spots are.
+		Assert.Equal("5,", host.Prefs()["BALLS_DISCOVERED"]);
+		Assert.Equal("0.3.1,", host.Prefs()["SPOTS_DISCOVERED"]);
 	}
 
 	[Fact]

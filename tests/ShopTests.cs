@@ -36,6 +36,15 @@ public class ShopTests
 		Assert.Equal(1, host.Pref("LIVES_AT_STAGE_1"));
 		Assert.Equal(1, host.Pref("BOMBS_AT_STAGE_1"));
 		Assert.Equal(0, host.Pref("LIVES_AT_STAGE_2"));
+
+		// A bomb pack bought in a pause and carried into a new run (the map's reorder ends the
+		// pause) gives its one bomb once.
+		host = new Host();
+		File.WriteAllText(host.PrefsFile, "TOTAL_MONEY\ti\t5000\nHIGHSCORE\ti\t30\n");
+		host.Run("wait 2; tap PLAY; wait 2; tap GEAR; wait 2; tap /CONSTANTS/MENU/MAIN_SHOP/SHOP; wait 1; tap BombPack; wait 2; key escape; wait 2; "
+			+ "tap SIGN; wait 1; tap /CONSTANTS/SUBMENU/CHECKPOINTS_MAIN/CHECKPOINTS/CHECKPOINT_0/STAGE_COVERS_0/COVERCOL_1; wait 1; key escape; wait 1; "
+			+ "tap PLAY; wait 4; show /CONSTANTS/HUD/MAIN_HUD/BOMBS");
+		Assert.Equal("1", host.Text("/CONSTANTS/HUD/MAIN_HUD/BOMBS"));
 	}
 
 	[Fact]

@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
 
 public class StartTests
@@ -19,5 +22,40 @@ public class StartTests
 		Assert.Contains("No object: NoSuchThing", output);
 		Assert.DoesNotContain("Exception", output);
 		Assert.Equal(5, host.Pref("KEYS"));
+	}
+
+	[Fact]
+	public void TheViewIsFittedAgainWhenTheScreenChangesShape()
+	{
+		Action build = (Action)Delegate.CreateDelegate(typeof(Action), Assembly.Load("host").GetType("Program")
+			.GetMethod("BuildMain", BindingFlags.NonPublic | BindingFlags.Static));
+		Engine.RegisterScene("Main", build);
+		Engine.LoadScene("Main");
+		Frames(120);
+		Camera camera = Camera.main;
+		Assert.Equal(GameManager.GameState.Menu, GameManager.CurrentGameState);
+		float fitted = camera.fieldOfView;
+		// Wider than the widest shape in the table: fitted as the widest.
+		camera.pixelWidth = 1800;
+		Frames(1);
+		Assert.Equal(17f, camera.fieldOfView);
+		// Portrait pauses the game; landscape again brings the menu back with the first fit.
+		camera.pixelWidth = 600;
+		Frames(1);
+		Assert.Equal(GameManager.GameState.GlobalPause, GameManager.CurrentGameState);
+		camera.pixelWidth = 1280;
+		Frames(1);
+		Assert.Equal(GameManager.GameState.Menu, GameManager.CurrentGameState);
+		Assert.Equal(fitted, camera.fieldOfView);
+		Engine.RegisterScene("None", () => { });
+		Engine.LoadScene("None");
+	}
+
+	static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			Engine.Step(1f / 60f);
+		}
 	}
 }
