@@ -936,8 +936,8 @@ public class MenuManager
 	/// <summary>
 	/// Pulses the unlock button from 1 to 1.05 and back, on its own timer so that a menu transition
 	/// started during the pulse keeps its own. Each half runs at 4 per second, so the whole pulse
-	/// takes 0.5 s. The values 1.1 and 2 are phase markers, and the exact float
-	/// compares work because Mathf.Min clamps to exactly 1 and 2.
+	/// takes 0.5 s. The values 1.1 and 2 are phase markers, and the exact float compares work
+	/// because Mathf.Min clamps to exactly 1 and 2.
 	/// </summary>
 	void ScaleLockButton()
 	{
