@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Xunit;
 
@@ -18,6 +19,19 @@ public class Host
 	internal static void UseTempPrefs()
 	{
 		Environment.SetEnvironmentVariable("PLAYERPREFS", new Host().PrefsFile);
+	}
+
+	/// <summary>Loads the main scene in-process, as the host builds it, and runs its first two seconds.</summary>
+	public static void LoadMain()
+	{
+		Action build = (Action)Delegate.CreateDelegate(typeof(Action), Assembly.Load("host").GetType("Program")
+			.GetMethod("BuildMain", BindingFlags.NonPublic | BindingFlags.Static));
+		UnityEngine.Engine.RegisterScene("Main", build);
+		UnityEngine.Engine.LoadScene("Main");
+		for (int i = 0; i < 120; i++)
+		{
+			UnityEngine.Engine.Step(1f / 60f);
+		}
 	}
 
 	/// <summary>Runs the host on the script's lines; the prefs file is kept across runs of one Host.</summary>

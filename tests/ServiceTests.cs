@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Soomla.Store;
 using Soomla.Store.Example;
 using UnityEngine;
@@ -49,18 +48,10 @@ public class ServiceTests
 	[Fact]
 	public void BoughtPacksAddCoinsAndProUnlocks()
 	{
-		// The main scene as the host builds it; its GameManager starts every manager, the shop's
-		// purchase handler among them.
-		Action build = (Action)Delegate.CreateDelegate(typeof(Action), Assembly.Load("host").GetType("Program")
-			.GetMethod("BuildMain", BindingFlags.NonPublic | BindingFlags.Static));
+		// The main scene's GameManager starts every manager, the shop's purchase handler among them.
 		StoreEvents.OnItemPurchased = null;
 		PlayerPrefs.SetInt("HAS_PRO", 0);
-		Engine.RegisterScene("Main", build);
-		Engine.LoadScene("Main");
-		for (int i = 0; i < 120; i++)
-		{
-			Engine.Step(1f / 60f);
-		}
+		Host.LoadMain();
 		Assert.False(Account.Instance.ProUser);
 		int coins = Account.Instance.Money;
 		foreach (var pack in new[] { (StoreItems.SUPER_PACK, 5000), (StoreItems.MEGA_PACK, 20000), (StoreItems.ULTRA_PACK, 50000), (StoreItems.TERA_PACK, 100000) })

@@ -1,6 +1,4 @@
-using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -27,11 +25,7 @@ public class StartTests
 	[Fact]
 	public void TheViewIsFittedAgainWhenTheScreenChangesShape()
 	{
-		Action build = (Action)Delegate.CreateDelegate(typeof(Action), Assembly.Load("host").GetType("Program")
-			.GetMethod("BuildMain", BindingFlags.NonPublic | BindingFlags.Static));
-		Engine.RegisterScene("Main", build);
-		Engine.LoadScene("Main");
-		Frames(120);
+		Host.LoadMain();
 		Camera camera = Camera.main;
 		Assert.Equal(GameManager.GameState.Menu, GameManager.CurrentGameState);
 		float fitted = camera.fieldOfView;
