@@ -2,20 +2,20 @@ using UnityEngine;
 
 public class AntiBounce : MonoBehaviour
 {
-    void OnTriggerEnter(Collider collidera)
+    void OnTriggerEnter(Collider other)
     {
-        if (collidera.tag == "Ball")
+        if (other.tag == "Ball")
         {
             // Reduces bounce to 80% inside the trigger; leaving restores the level's base bounce.
-            collidera.material.bounciness = 0.8f * RubberScript.Bounce;
+            other.material.bounciness = 0.8f * RubberScript.Bounce;
         }
     }
 
-    void OnTriggerExit(Collider collidera)
+    void OnTriggerExit(Collider other)
     {
-        if (collidera.tag == "Ball")
+        if (other.tag == "Ball")
         {
-            collidera.material.bounciness = RubberScript.Bounce;
+            other.material.bounciness = RubberScript.Bounce;
         }
     }
 }

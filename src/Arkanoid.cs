@@ -10,7 +10,7 @@ public class Arkanoid : MonoBehaviour
         transform.parent.GetComponent<Move>().Speed = 0.5f;
     }
 
-    void OnTriggerStay(Collider collidera)
+    void OnTriggerStay(Collider other)
     {
         if(GameManager.CurrentGameState == GameManager.GameState.MainGame &&
            RubberScript.MiniTimerStarted == false &&

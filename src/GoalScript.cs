@@ -27,17 +27,17 @@ public class GoalScript : MonoBehaviour
 	/// The ball has to stay in the trigger while m_Timer reaches m_Speed (0.002 seconds) before the
 	/// goal counts.
 	/// </summary>
-	void OnTriggerStay (Collider collidera)
+	void OnTriggerStay (Collider other)
 	{
 		if (!Goal) // not goal achieved yet, so do normal
         {
-			if (collidera.tag == "Ball" && !TigerManager.Instance.Paused)
+			if (other.tag == "Ball" && !TigerManager.Instance.Paused)
 			{
 				// m_Timer only grows while the ball stays inside and is never cleared on exit, so
 				// separate short visits add up.
 				m_Timer = Mathf.Min(m_Speed, m_Timer + Time.deltaTime);
 				// The ball's bounce is cut to 60 percent so it settles in the goal.
-				collidera.material.bounciness = 0.6f * RubberScript.Bounce;
+				other.material.bounciness = 0.6f * RubberScript.Bounce;
 
 				if (m_Timer >= m_Speed && TransitionManager.Instance.CurrentState == TransitionManager.State.No) {
 

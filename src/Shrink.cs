@@ -3,10 +3,10 @@ using UnityEngine;
 // shrinks the ball and slows time when its put in a shrink hole
 public class Shrink : MonoBehaviour
 {
-    void OnTriggerEnter (Collider collidera)
+    void OnTriggerEnter (Collider other)
     {
 	    // is it the ball?
-	    if (RubberScript.Landed && collidera.tag == "Ball")
+	    if (RubberScript.Landed && other.tag == "Ball")
         {
 
 		    // Each entry shrinks the ball by 20 percent and adds 0.05 to timeScale; entries stack.

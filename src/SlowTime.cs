@@ -3,7 +3,7 @@ using UnityEngine;
 // slows down time and affects physics so they remain the same
 public class SlowTime : MonoBehaviour
 {
-    void OnTriggerStay (Collider collidera)
+    void OnTriggerStay (Collider other)
     {
 
 	    // Only runs above timeScale 0.1, so one step can take it down to about 0.08 at most.
@@ -34,7 +34,7 @@ public class SlowTime : MonoBehaviour
     } // OnTriggerStay
 
 
-    void OnTriggerExit (Collider collidera)
+    void OnTriggerExit (Collider other)
     {
 	    TigerManager.Instance.Ball.GetComponent<Collider>().material.bounciness = RubberScript.Bounce;
 

@@ -11,14 +11,14 @@ public class Vacuum : MonoBehaviour {
 	
 	}
 
-	void OnTriggerStay (Collider collidera)
+	void OnTriggerStay (Collider other)
 	{
 		// Force is applied only after landing, outside transitions and not while paused.
 		if (TransitionManager.Instance.CurrentState != TransitionManager.State.No || !RubberScript.Landed || TigerManager.Instance.Paused)
 			return;
 
 
-		if (collidera != null && collidera.tag == "Ball")
+		if (other != null && other.tag == "Ball")
 		{
 			if (TigerManager.Instance.Ball != null)
 			{
@@ -33,11 +33,11 @@ public class Vacuum : MonoBehaviour {
 
 	}
 
-	void OnTriggerExit (Collider collidera)
+	void OnTriggerExit (Collider other)
 	{
 		if (TransitionManager.Instance.LevelLanded)
 		{
-			if(collidera != null && collidera.tag == "Ball")
+			if(other != null && other.tag == "Ball")
             {
 				if (TigerManager.Instance.Ball != null)
                     TigerManager.Instance.Ball.GetComponent<Collider>().material.bounciness = RubberScript.Bounce;
