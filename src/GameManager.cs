@@ -41,7 +41,7 @@ public class GameManager : MonoBehaviour
         }
         // Keeps the screen awake for the whole session.
         Application.targetFrameRate = 60;
-        Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         // Must exist before CameraManager.Init, which reads the HUD button position.
         ButtonPosition = new ButtonPositions();

@@ -13,7 +13,7 @@ public class Shadow : MonoBehaviour
 	{
 		m_FloorCollider = GameObject.Find("Floor").GetComponent<Collider>();
 		// Copies the shared ball shadow so each object owns its own; removed in OnDestroy.
-		m_Shadow = Instantiate(GameObject.Find("BallShadow")) as GameObject;
+		m_Shadow = Instantiate(GameObject.Find("BallShadow"));
 	}
 	void OnDestroy()
 	{
