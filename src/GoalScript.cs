@@ -8,7 +8,7 @@ public class GoalScript : MonoBehaviour
 	public static bool Goal;
 
 
-	float m_Speed;
+	float m_GoalTime;
 
 
 
@@ -17,14 +17,14 @@ public class GoalScript : MonoBehaviour
     {
 		Goal = false;
 
-		m_Speed = 0.002f;
+		m_GoalTime = 0.002f;
 
 		m_Timer = 0.0f; // scale timer
 
 	}
 
 	/// <summary>
-	/// The ball has to stay in the trigger while m_Timer reaches m_Speed (0.002 seconds) before the
+	/// The ball has to stay in the trigger while m_Timer reaches m_GoalTime (0.002 seconds) before the
 	/// goal counts.
 	/// </summary>
 	void OnTriggerStay (Collider other)
@@ -35,11 +35,11 @@ public class GoalScript : MonoBehaviour
 			{
 				// m_Timer only grows while the ball stays inside and is never cleared on exit, so
 				// separate short visits add up.
-				m_Timer = Mathf.Min(m_Speed, m_Timer + Time.deltaTime);
+				m_Timer = Mathf.Min(m_GoalTime, m_Timer + Time.deltaTime);
 				// The ball's bounce is cut to 60 percent so it settles in the goal.
 				other.material.bounciness = 0.6f * RubberScript.Bounce;
 
-				if (m_Timer >= m_Speed && TransitionManager.Instance.CurrentState == TransitionManager.State.No) {
+				if (m_Timer >= m_GoalTime && TransitionManager.Instance.CurrentState == TransitionManager.State.No) {
 
 					if(!Goal)
                     {

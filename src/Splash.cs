@@ -23,17 +23,17 @@ public class Splash : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-	    // Delay per letter of the typed-out text. Example waits 19 times, so it runs for about
+	    // Delay per letter of the typed-out text. TypeLoadingText waits 19 times, so it runs for about
 	    // 0.475 s.
 	    m_WaitTime = 0.025f;
 	    // The scene loads in the background. With activation allowed, it switches in as soon as
 	    // loading finishes.
 	    m_Async = SceneManager.LoadSceneAsync(SceneName);
         m_Async.allowSceneActivation = true;
-        StartCoroutine(Example());
+        StartCoroutine(TypeLoadingText());
 	}
 
-    IEnumerator Example() {
+    IEnumerator TypeLoadingText() {
         // The first step shows "L" followed by the raw load progress value. Later steps overwrite
         // it with plain letters.
         LoadingText.text = "L" + m_Async.progress;
