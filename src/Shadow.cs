@@ -24,8 +24,7 @@ public class Shadow : MonoBehaviour
 	{
 		RaycastHit hit;
 		int layerMask = 1;
-		bool hasHit = Physics.Raycast (transform.position, -Vector3.up, out hit, Mathf.Infinity, layerMask);
-		if(hasHit)
+		if(Physics.Raycast (transform.position, -Vector3.up, out hit, Mathf.Infinity, layerMask))
 		{
 			if(hit.collider == m_FloorCollider)
 			{
