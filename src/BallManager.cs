@@ -315,16 +315,16 @@ public class BallManager
 			}
 		}
 
-		public void OpenFactory(bool yes)
+		public void OpenFactory(bool open)
 		{
-			m_InBallFactory = yes;
+			m_InBallFactory = open;
 
 
-			m_ButtonHud.SetActive(yes);
-			m_Selves.SetActive(!yes);
-			m_BallFactory.SetActive(yes);
+			m_ButtonHud.SetActive(open);
+			m_Selves.SetActive(!open);
+			m_BallFactory.SetActive(open);
 
-			if(yes)
+			if(open)
 			{
 				MenuManager.Instance.MainBall.transform.position = new Vector3(-21f, 0.75f,-4.5f);
 				MenuManager.Instance.CurrentMenu = MenuManager.OpenMenu.BallFactory;

@@ -68,7 +68,7 @@ public class MenuManager
 	private float m_BlinkSpeed;
 	
 	//SHUFFLE ELEMENTS
-	private Quaternion m_Quaternion;
+	private Quaternion m_ShuffleRotation;
 	private GameObject m_Shuffle;
 	private GameObject m_ExtraShuffle;
 	
@@ -355,7 +355,7 @@ public class MenuManager
         
     	// The rate button is shown only if the player has not reviewed yet, has a high score of at
     	// least 15, and permanent lives are not at 20.
-    	if (Account.Instance.HasReviewed () == 1 || Account.Instance.Highscore < 15 || Account.Instance.PermanentLives() == 20) {
+    	if (Account.Instance.HasReviewed () == 1 || Account.Instance.Highscore < 15 || Account.Instance.PermanentLives() == ShopManager.MAXLIVES) {
             m_ReviewButton.SetActive (false);
             m_ReviewVisible = false;
         } else {
@@ -426,7 +426,7 @@ public class MenuManager
         
         // The sign clone is the second sign that slides in during SwitchCheckpoint while the real
         // sign slides out. It shares the real sign's parent so both use the same local space.
-        m_SignClone = UnityEngine.Object.Instantiate(m_Sign) as GameObject;
+        m_SignClone = UnityEngine.Object.Instantiate(m_Sign);
         m_SignClone.transform.parent = m_Sign.transform.parent;
         m_SignClone.SetActive(false);
         //CHECK LOCKS
@@ -595,7 +595,7 @@ public class MenuManager
         m_MainAlert.SetActive(false);
         m_GearUpAlert.SetActive(false);
         
-        if (Account.Instance.Money >= Account.Instance.GetPrice(ShopManager.ShopType.Life) && Account.Instance.PermanentLives() < 20)
+        if (Account.Instance.Money >= Account.Instance.GetPrice(ShopManager.ShopType.Life) && Account.Instance.PermanentLives() < ShopManager.MAXLIVES)
         {
             m_LivesAlert.SetActive(true); 
             m_MainAlert.SetActive(true);
@@ -740,8 +740,8 @@ public class MenuManager
     {
         //SHUFFLE
         m_Shuffle.transform.localPosition = new Vector3(m_OptionsButton.transform.position.x, m_OptionsButton.transform.position.y - m_Main.transform.localPosition.y - 2f, m_OptionsButton.transform.position.z);
-        m_Quaternion.eulerAngles = new Vector3(0,0,0);
-        m_Shuffle.transform.rotation = m_Quaternion;
+        m_ShuffleRotation.eulerAngles = new Vector3(0,0,0);
+        m_Shuffle.transform.rotation = m_ShuffleRotation;
         
         if (ExtraShuffled)
         {
@@ -766,8 +766,8 @@ public class MenuManager
         
         //SHUFFLE
         m_Shuffle.transform.localPosition = new Vector3(-18.3f, 1.9f, 0f);
-        m_Quaternion.eulerAngles = new Vector3(0,0,30);
-        m_Shuffle.transform.rotation = m_Quaternion;
+        m_ShuffleRotation.eulerAngles = new Vector3(0,0,30);
+        m_Shuffle.transform.rotation = m_ShuffleRotation;
         m_ExtraShuffle.GetComponent<tk2dTextMesh>().text = "eXtra";
         
         if (ExtraShuffled)
@@ -788,9 +788,9 @@ public class MenuManager
     /// Toggles between the resume layout (restart button shown, play shifted) and the plain play
     /// layout. The unlock button follows only for non-pro users on a locked selection.
     /// </summary>
-    public void SetResumeButton(bool yes)
+    public void SetResumeButton(bool show)
     {
-        if (yes)
+        if (show)
         {
             Debug.Log("set resume button");
             if (!Account.Instance.ProUser)
@@ -1257,10 +1257,10 @@ public class MenuManager
         }
     }
     
-    public void ShowReviewButton(bool yes)
+    public void ShowReviewButton(bool show)
     {
-		m_ReviewButton.SetActive (yes);
-        m_ReviewVisible = yes;
+		m_ReviewButton.SetActive (show);
+        m_ReviewVisible = show;
     }
     
     /// <summary>
@@ -1275,8 +1275,7 @@ public class MenuManager
             coinsText = coinsText.Insert(i,",");
         }
         
-        tk2dTextMesh coins = m_ShopButton.GetComponentInChildren<tk2dTextMesh>();
-        coins.text = string.Empty + coinsText;
+        m_ShopButton.GetComponentInChildren<tk2dTextMesh>().text = string.Empty + coinsText;
     }
     
     /// <summary>
@@ -1356,8 +1355,7 @@ public class MenuManager
                 CheckAlerts();
                 
                 
-                tk2dTextMesh coins = m_ShopButton.GetComponentInChildren<tk2dTextMesh>();
-                coins.text = "Gear Up";
+                m_ShopButton.GetComponentInChildren<tk2dTextMesh>().text = "Gear Up";
                 
                 m_NewBest.text = string.Empty;
                 
@@ -2161,7 +2159,7 @@ public class MenuManager
             m_BackButton.SetActive(false);
         }
         
-        if (m_LerpTimer > 01)
+        if (m_LerpTimer > 1)
         {
             m_LerpTimer = Mathf.Min(2f, m_LerpTimer + Time.deltaTime * m_BlinkSpeed);
             CameraManager.Instance.CameraTexture.color = Color.Lerp(Color.black, new Color(0,0,0,0), m_LerpTimer - 1);
@@ -2403,7 +2401,7 @@ public class MenuManager
             m_BackButton.SetActive(false);
         }
         
-        if (m_LerpTimer > 01)
+        if (m_LerpTimer > 1)
         {
             m_LerpTimer = Mathf.Min(2f, m_LerpTimer + Time.deltaTime * m_BlinkSpeed);
             CameraManager.Instance.CameraTexture.color = Color.Lerp(Color.black, new Color(0,0,0,0), m_LerpTimer - 1);
@@ -2484,7 +2482,7 @@ public class MenuManager
         if (!m_SurvivalSeen)
         {
             // The first time survival is entered, it grants 5 keys.
-            KeyManager.KeysNum = 5;
+            KeyManager.KeysNum = KeyManager.Instance.START_KEYS;
             m_SurvivalSeen = true;
             Account.Instance.SetSurvivalSeen();
         }
@@ -2941,15 +2939,15 @@ public class MenuManager
         ShopManager.Instance.BoughtLives++;
         Account.Instance.SetReviewTrue ();
         HUDManager.Instance.JustReviewed = true;
-        int stageTemp = 0;
+        int maxStage = 0;
 		for (int i = 0; i < StageManager.Instance.Stage.Length; i++) {
 			if (Account.Instance.Highscore >= StageManager.Instance.Stage[i].StartScore) {
-				stageTemp = i;
+				maxStage = i;
 			}
 		}
         PlayerPrefs.SetInt ("PERMANENT_LIVES", Account.Instance.PermanentLives () + 1);
         
-        for (int ii = 0; ii <= stageTemp; ii++) 
+        for (int ii = 0; ii <= maxStage; ii++) 
         {
             Account.Instance.AddPermanentsAtStage (ii, 1, 0);
         }
@@ -3256,10 +3254,10 @@ public class MenuManager
     /// buttons are hidden when opening and re-shown when closing, except in free throws and
     /// survival.
     /// </summary>
-    void CloseOptions(bool yes)
+    void CloseOptions(bool close)
     {
-        m_Options.SetActive(!yes);
-        if (yes)
+        m_Options.SetActive(!close);
+        if (close)
         {
             if (TigerManager.Instance.Paused &&  TigerManager.Instance.CurrentMode != TigerManager.GameMode.FreeThrows && TigerManager.Instance.CurrentMode != TigerManager.GameMode.Survival)
             {
@@ -3278,11 +3276,11 @@ public class MenuManager
         }
     }
 
-    void SetFreeThrowStars(bool yes)
+    void SetFreeThrowStars(bool show)
     {
-        m_FreeStars.SetActive(yes);
+        m_FreeStars.SetActive(show);
         float stars = 0f, thunders = 0f;
-        if (yes) 
+        if (show) 
         {
             stars = Account.Instance.GetTotalStars();
             thunders = Account.Instance.GetTotalThunders();
@@ -3305,9 +3303,9 @@ public class MenuManager
     /// <summary>
     /// Unparenting keeps the ball visible while the menu root is deactivated.
     /// </summary>
-    public void ParentBall(bool yes)
+    public void ParentBall(bool attach)
     {
-        if (yes)
+        if (attach)
         {
             MainBall.SetActive(true);
             MainBall.transform.parent = m_MenuBalls.transform;
