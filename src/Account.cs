@@ -33,7 +33,7 @@ public class Account
     const string HAS_SEEN_STAGE_MAP = "HAS_SEEN_STAGE_MAP";
     const string HAS_SEEN_STAGE_ARROW = "HAS_SEEN_STAGE_ARROW";
     const string HAS_SWITCHED_MODE = "HAS_SWITCHED_MODE";
-    const string HAS_SEEN_SURIVIVAL = "HAS_SEEN_SURIVIVAL";
+    const string HAS_SEEN_SURVIVAL = "HAS_SEEN_SURIVIVAL";
     const string HAS_USED_BOMB = "HAS_USED_BOMB";
 	const string HAS_LOGGED_IN = "HAS_LOGGED_IN";
     const string FIRST_LOGIN = "FIRST_LOGIN";
@@ -153,12 +153,12 @@ public class Account
 
         // Doubling from 20 gives 20, 40, 80 and so on, up to 20 * 2^24 = 335544320 at index 24,
         // which still fits in an int.
-        int num = 20;
+        int luckPrice = 20;
 
         for (int I = 0; I < m_LuckPrices.Length; I++)
         {
-            m_LuckPrices[I] = num;
-            num += num;
+            m_LuckPrices[I] = luckPrice;
+            luckPrice += luckPrice;
         }
 			
         // Guarantees at least the 5 starting lives. A fresh install, with no stored id, is then
@@ -183,7 +183,7 @@ public class Account
         // users are shown the stage arrow again.
         if (PlayerPrefs.GetInt(UPDATEDV3) == 0)
         {
-            PlayerPrefs.SetInt(KEYS, 5);
+            PlayerPrefs.SetInt(KEYS, KeyManager.Instance.START_KEYS);
             PlayerPrefs.DeleteKey(AD_TARGET_TIME);
             if (!ProUser)
             {
@@ -391,10 +391,7 @@ public class Account
 
 	public void SetId()
 	{
-		Guid guid = Guid.NewGuid();
-		string result = guid.ToString();
-
-		PlayerPrefs.SetString (PLAYER_ID, result);
+		PlayerPrefs.SetString (PLAYER_ID, Guid.NewGuid().ToString());
 	}
 
     public int HasPro()
@@ -680,8 +677,7 @@ public class Account
 
 	public int GetLevelScore(int world, int level)
 	{
-		int levelScore = PlayerPrefs.GetInt("WORLD" + world + LEVEL_SCORE + level);
-		return levelScore;
+		return PlayerPrefs.GetInt("WORLD" + world + LEVEL_SCORE + level);
 	}
 
 	/// <summary>
@@ -803,10 +799,10 @@ public class Account
         // Money includes coins collected in the current run that the HUD still shows. If the
         // banked part is short, the rest is taken from the HUD counter. For example, Money 1000
         // with 300 in the HUD and a price of 800 leaves 700 banked, so 100 is taken from the HUD.
-        int moneyInHud = Money - HUDManager.Instance.CoinsNum;
-        if (moneyInHud < money)
+        int bankedMoney = Money - HUDManager.Instance.CoinsNum;
+        if (bankedMoney < money)
         {
-            int moneyToRemove = money - moneyInHud;
+            int moneyToRemove = money - bankedMoney;
             HUDManager.Instance.CoinsNum -= moneyToRemove;
             HUDManager.Instance.CoinsSpent += moneyToRemove;
             HUDManager.Instance.ComboHud.text = string.Empty + HUDManager.Instance.CoinsNum;
@@ -976,7 +972,7 @@ public class Account
         {
             // Truncated to a whole percent. For example, 1 miss in 3 shots gives 33.
             int percent = (int)((missed / total) * 100);
-            return (float)percent;
+            return percent;
         }
         else
         {
@@ -999,10 +995,9 @@ public class Account
     {
         int t = PlayerPrefs.GetInt(TIME_PLAYED);
         // For example, 3725 seconds reads as "1 Hours 2 Mins". Leftover seconds are dropped.
-        int houres = t / 3600;
+        int hours = t / 3600;
         int minutes = (t % 3600) / 60;
-        string time = houres + " Hours " + minutes + " Mins";
-        return time;
+        return hours + " Hours " + minutes + " Mins";
     }
 
     public int TimePlayed()
@@ -1054,12 +1049,12 @@ public class Account
     }
 
     public void SetSurvivalSeen(){
-        PlayerPrefs.SetInt(HAS_SEEN_SURIVIVAL, 1);
+        PlayerPrefs.SetInt(HAS_SEEN_SURVIVAL, 1);
     }
 
     public bool GetSurvivalSeen()
     {
-        return PlayerPrefs.GetInt(HAS_SEEN_SURIVIVAL) == 1;
+        return PlayerPrefs.GetInt(HAS_SEEN_SURVIVAL) == 1;
     }
 
     private void UnlockFreeThrows(int score)
@@ -1095,24 +1090,22 @@ public class Account
     {
         string data = PlayerPrefs.GetString("DATA");
         // Empty entries are kept, so the balls and spots stay in their places when either is empty.
-        string[] ss = data.Split(new char[] { '|' });
-        string[] lives = ss[4].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-        string[] bombs = ss[5].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+        string[] fields = data.Split(new char[] { '|' });
+        string[] lives = fields[4].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+        string[] bombs = fields[5].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-        SetHighScore(int.Parse(ss[0]));
-        PlayerPrefs.SetInt(PERMANENT_LIVES, int.Parse(ss[1]));
-        PlayerPrefs.SetInt(PERMANENT_BOMBS, int.Parse(ss[2]));
-        SetCoinflipLuck(int.Parse(ss[3]));
-        PlayerPrefs.SetString(BALLS_DISCOVERED, ss[6]);
-        PlayerPrefs.SetString(SPOTS_DISCOVERED, ss[7]);
+        SetHighScore(int.Parse(fields[0]));
+        PlayerPrefs.SetInt(PERMANENT_LIVES, int.Parse(fields[1]));
+        PlayerPrefs.SetInt(PERMANENT_BOMBS, int.Parse(fields[2]));
+        SetCoinflipLuck(int.Parse(fields[3]));
+        PlayerPrefs.SetString(BALLS_DISCOVERED, fields[6]);
+        PlayerPrefs.SetString(SPOTS_DISCOVERED, fields[7]);
 
         for (int I = 0; I < StageManager.Instance.Stage.Length; I++)
         {
-            int l = int.Parse(lives[I]);
-            int b = int.Parse(bombs[I]);
             // Goes through SetLivesAtStage, so a restored count only ever raises a stage's stored
             // best.
-            SetLivesAtStage(I, l, b);
+            SetLivesAtStage(I, int.Parse(lives[I]), int.Parse(bombs[I]));
         }
     }
 }

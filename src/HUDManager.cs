@@ -64,8 +64,8 @@ public class HUDManager {
     //************************** REFERENCE VARIABLES ***********************//
     private Vector3 m_ScoreStartPos,
                     m_ScoreTargetPos,
-                    m_HandStartPos,
-                    m_HandTargetPos,
+                    m_BonusIconsStartPos,
+                    m_BonusIconsTargetPos,
                     m_ExtraLifeStartPos,
                     m_ExtraLifeTargetPos,
                     m_ExtraBombStartPos,
@@ -111,7 +111,7 @@ public class HUDManager {
     float m_Pitch,
           m_SpawnSpeed,
           m_LifeAddTimer,
-          m_LerpLifeTimer;
+          m_PulseTimer;
     public int ExtraLives,
                ExtraBombs,
                CoinsNum,
@@ -163,7 +163,7 @@ public class HUDManager {
 
     bool m_ShowBonus,
          m_HideBonus,
-         m_ThreeStared,
+         m_ThreeStarred,
          m_Thundered;
 
     public GameObject DanceDude;
@@ -699,35 +699,35 @@ public class HUDManager {
     /// must match what the other animations leave, or the target jumps at the start.
     /// </summary>
     void LerpBomb() {
-        if (m_LerpLifeTimer < 1f) {
-            m_LerpLifeTimer = Mathf.Min(1f, m_LerpLifeTimer + Time.deltaTime * 2.5f);
+        if (m_PulseTimer < 1f) {
+            m_PulseTimer = Mathf.Min(1f, m_PulseTimer + Time.deltaTime * 2.5f);
             if (m_LerpBombs) {
-                Bombs.transform.localScale = Vector3.Lerp(Vector3.one, new Vector3(1.5f, 1.5f, 1f), m_LerpLifeTimer);
+                Bombs.transform.localScale = Vector3.Lerp(Vector3.one, new Vector3(1.5f, 1.5f, 1f), m_PulseTimer);
             }
             else if (m_LerpShop) {
-                m_GearUpSign.transform.localScale = Vector3.Lerp(Vector3.one, new Vector3(1.3f, 1.3f, 1f), m_LerpLifeTimer);
+                m_GearUpSign.transform.localScale = Vector3.Lerp(Vector3.one, new Vector3(1.3f, 1.3f, 1f), m_PulseTimer);
             }
             else if (m_LerpGift) {
-                m_BonusAid.transform.localScale = Vector3.Lerp(new Vector3(1.2f, 1.2f, 1f), new Vector3(1.7f, 1.7f, 1f), m_LerpLifeTimer);
+                m_BonusAid.transform.localScale = Vector3.Lerp(new Vector3(1.2f, 1.2f, 1f), new Vector3(1.7f, 1.7f, 1f), m_PulseTimer);
             }
         }
-        if (m_LerpLifeTimer == 1f) {
-            m_LerpLifeTimer = 1.1f;
+        if (m_PulseTimer == 1f) {
+            m_PulseTimer = 1.1f;
         }
-        if (m_LerpLifeTimer > 1f) {
-            m_LerpLifeTimer = Mathf.Min(2f, m_LerpLifeTimer + Time.deltaTime * 2f);
+        if (m_PulseTimer > 1f) {
+            m_PulseTimer = Mathf.Min(2f, m_PulseTimer + Time.deltaTime * 2f);
             if (m_LerpBombs) {
-                Bombs.transform.localScale = Vector3.Lerp(new Vector3(1.5f, 1.5f, 1f), Vector3.one, m_LerpLifeTimer - 1f);
+                Bombs.transform.localScale = Vector3.Lerp(new Vector3(1.5f, 1.5f, 1f), Vector3.one, m_PulseTimer - 1f);
             }
             else if (m_LerpShop) {
-                m_GearUpSign.transform.localScale = Vector3.Lerp(new Vector3(1.3f, 1.3f,1f), Vector3.one, m_LerpLifeTimer - 1f);
+                m_GearUpSign.transform.localScale = Vector3.Lerp(new Vector3(1.3f, 1.3f,1f), Vector3.one, m_PulseTimer - 1f);
             }
             else if (m_LerpGift) {
-                m_BonusAid.transform.localScale = Vector3.Lerp(new Vector3(1.7f, 1.7f, 1f), new Vector3(1.2f, 1.2f, 1f), m_LerpLifeTimer - 1f);
+                m_BonusAid.transform.localScale = Vector3.Lerp(new Vector3(1.7f, 1.7f, 1f), new Vector3(1.2f, 1.2f, 1f), m_PulseTimer - 1f);
             }
         }
-        if (m_LerpLifeTimer == 2f) {
-            m_LerpLifeTimer = 0f;
+        if (m_PulseTimer == 2f) {
+            m_PulseTimer = 0f;
             m_LerpBombs = false;
             m_LerpShop = false;
             m_LerpGift = false;
@@ -990,8 +990,7 @@ public class HUDManager {
             m_Score.transform.position = m_ScoreStartPos;
             m_Score.text = string.Empty + CurrentScore;
             if (TigerManager.Instance.CurrentMode == TigerManager.GameMode.FreeThrows) {
-                int level = TigerManager.Instance.CurrentLevel;
-                int score = Account.Instance.GetLevelScore(TigerManager.Instance.CurrentWorld, level);
+                int score = Account.Instance.GetLevelScore(TigerManager.Instance.CurrentWorld, TigerManager.Instance.CurrentLevel);
                 // A new free-throw best is saved and shown. Without a three-star or thunder result
                 // the level reloads at once; otherwise the reload waits until the end of this
                 // animation.
@@ -1002,7 +1001,7 @@ public class HUDManager {
                     SetFreeThrowStars(true, true);
                 }
 
-                if (!m_Thundered && !m_ThreeStared) {
+                if (!m_Thundered && !m_ThreeStarred) {
                     TransitionManager.Instance.Reload();
                 }
             }
@@ -1035,7 +1034,7 @@ public class HUDManager {
                 TransitionManager.Instance.CurrentState = TransitionManager.State.OpenFloor;
             }
             else if (TigerManager.Instance.CurrentMode == TigerManager.GameMode.FreeThrows) {
-                if (m_ThreeStared || m_Thundered) {
+                if (m_ThreeStarred || m_Thundered) {
                     // Thunder on level 4 reloads in place. Any other star or thunder finish opens
                     // the floor to move on.
                     if (m_Thundered && TigerManager.Instance.CurrentLevel == 4) {
@@ -1046,10 +1045,10 @@ public class HUDManager {
                         TransitionManager.Instance.CurrentState = TransitionManager.State.OpenFloor;
                     }
 
-                    if (m_ThreeStared && TigerManager.Instance.CurrentLevel == 4) {
+                    if (m_ThreeStarred && TigerManager.Instance.CurrentLevel == 4) {
                         TutorialManager.Instance.SetupPopUp(TutorialManager.Type.Stars, string.Empty);
                     }
-                    m_ThreeStared = false;
+                    m_ThreeStarred = false;
                     m_Thundered = false;
                 }
             }
@@ -1090,9 +1089,9 @@ public class HUDManager {
             // With four bonus shots the fifth icon (index 4) is hidden.
             m_BonusIcons[4].GetComponent<Renderer>().enabled = (TigerManager.Instance.CurrentChallenge.BonusShots == 4) ? false : true;
 
-            m_HandStartPos = new Vector3(m_BasketParticles.transform.position.x, m_BasketParticles.transform.position.y - 2f, 0f);
-            m_HandTargetPos = new Vector3(2f, m_MainHud.transform.position.y, -7f);
-            m_BonusIconsParent.transform.position = m_HandStartPos;
+            m_BonusIconsStartPos = new Vector3(m_BasketParticles.transform.position.x, m_BasketParticles.transform.position.y - 2f, 0f);
+            m_BonusIconsTargetPos = new Vector3(2f, m_MainHud.transform.position.y, -7f);
+            m_BonusIconsParent.transform.position = m_BonusIconsStartPos;
             m_BonusIconsParent.transform.localScale = Vector3.zero;
             m_BonusIconsParent.SetActive(true);
         }
@@ -1128,7 +1127,7 @@ public class HUDManager {
         if (m_CountdownTimer < 1f) {
             m_CountdownTimer = Mathf.Min(1f, m_CountdownTimer + Time.deltaTime * 1.5f);
             m_BonusIconsParent.transform.localScale = Vector3.Lerp(Vector3.zero, Vector3.one, m_CountdownTimer);
-            m_BonusIconsParent.transform.position = Vector3.Lerp(m_HandStartPos, m_HandTargetPos, m_CountdownTimer);
+            m_BonusIconsParent.transform.position = Vector3.Lerp(m_BonusIconsStartPos, m_BonusIconsTargetPos, m_CountdownTimer);
         }
         if (m_CountdownTimer == 1f) {
             m_ScoreSign.GetComponent<Dance>().Rotate = false;
@@ -1829,7 +1828,7 @@ public class HUDManager {
                     effects[0].Play();
                     AudioManager.Instance.Play(AudioManager.GameAudio.AddLife, 0.5f + CurrentScore * .1f);
                     if (CurrentScore == 3) {
-                        m_ThreeStared = true;
+                        m_ThreeStarred = true;
                         if (TigerManager.Instance.CurrentLevel == 4) {
                             AudioManager.Instance.Play(AudioManager.GameAudio.BallDrums, 1f);
                         }
