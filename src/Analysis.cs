@@ -18,7 +18,7 @@ public class Analysis :  MonoBehaviour
 	private float m_Timer;
 	public static float RotatingValue;
 	public static float ScalingValue;
-	private AudioClip[] m_Soudtracks;
+	private AudioClip[] m_Soundtracks;
 	private int m_PlaylistIterator;
 	private const int NUM_OF_TRACKS= 7;
 	public static float SoundtrackVolume;
@@ -45,10 +45,10 @@ public class Analysis :  MonoBehaviour
 		// scale.
 		m_RangeSetter = 2.3025f;
 		Soundtrack = GetComponent<AudioSource>();
-		m_Soudtracks = new AudioClip[NUM_OF_TRACKS];
-		for(int i= 0; i < m_Soudtracks.Length; i++)
+		m_Soundtracks = new AudioClip[NUM_OF_TRACKS];
+		for(int i= 0; i < m_Soundtracks.Length; i++)
 		{
-			m_Soudtracks[i] = (AudioClip)Resources.Load("Sounds/Soundtracks/"+i);
+			m_Soundtracks[i] = (AudioClip)Resources.Load("Sounds/Soundtracks/"+i);
 		}
 		for(int i = 0; i < NUM_OF_TRACKS; i++)
 		{
@@ -63,25 +63,24 @@ public class Analysis :  MonoBehaviour
 
 		// Every 25 high-score points unlocks one more opening track choice, capped at the four
 		// entries of choices.
-		int elevation = PlayerPrefs.GetInt("HIGHSCORE")/25 + 1;
-		elevation = Mathf.Min(4, elevation);
+		int unlockedChoices = PlayerPrefs.GetInt("HIGHSCORE")/25 + 1;
+		unlockedChoices = Mathf.Min(4, unlockedChoices);
 
-		// Random.Range with int bounds excludes the upper bound, so elevation 1 always picks
+		// Random.Range with int bounds excludes the upper bound, so unlockedChoices 1 always picks
 		// choices[0].
-		int iteration = choices[UnityEngine.Random.Range(0,elevation)];
+		int openingTrack = choices[UnityEngine.Random.Range(0,unlockedChoices)];
 		
-		m_PlaylistIterator = m_AvailableTracks[iteration];
-		m_AvailableTracks.Remove(m_AvailableTracks[iteration]);
+		m_PlaylistIterator = m_AvailableTracks[openingTrack];
+		m_AvailableTracks.Remove(m_AvailableTracks[openingTrack]);
 		if(Soundtrack != null)
 		{
-			Soundtrack.clip = m_Soudtracks[iteration];
+			Soundtrack.clip = m_Soundtracks[openingTrack];
 			Soundtrack.Play();	
 			SoundtrackVolume = Soundtrack.volume;
 			// MusicOff is subtracted from 1, so a return of 1 mutes and 0 leaves the volume
 			// untouched.
 			Soundtrack.volume *= (1 - Account.Instance.MusicOff());
-			float volume = 0.9f;
-			SetVolume(volume);
+			SetVolume(0.9f);
 		}
 
 		m_SongValues = new SongValues();
@@ -114,9 +113,9 @@ public class Analysis :  MonoBehaviour
 			if(!Soundtrack.isPlaying || Skip)
 			{
 				Skip = false;
-				int iteration = UnityEngine.Random.Range(0, m_AvailableTracks.Count);
-				m_PlaylistIterator = m_AvailableTracks[iteration];
-				m_AvailableTracks.Remove(m_AvailableTracks[iteration]);
+				int poolIndex = UnityEngine.Random.Range(0, m_AvailableTracks.Count);
+				m_PlaylistIterator = m_AvailableTracks[poolIndex];
+				m_AvailableTracks.Remove(m_AvailableTracks[poolIndex]);
 				// When the pool empties it is refilled with every track and the track just drawn
 				// is taken out again, so it plays now and not twice in the new cycle.
 				if(m_AvailableTracks.Count == 0)
@@ -125,13 +124,13 @@ public class Analysis :  MonoBehaviour
 					{
 						m_AvailableTracks.Add(i);
 					}
-					iteration = m_PlaylistIterator;
-					m_PlaylistIterator = m_AvailableTracks[iteration];
+					poolIndex = m_PlaylistIterator;
+					m_PlaylistIterator = m_AvailableTracks[poolIndex];
 					// Remove(int) removes the value, which equals its index only because the list
 					// was just refilled in order.
-					m_AvailableTracks.Remove(iteration);
+					m_AvailableTracks.Remove(poolIndex);
 				}
-				Soundtrack.clip = m_Soudtracks[m_PlaylistIterator];
+				Soundtrack.clip = m_Soundtracks[m_PlaylistIterator];
 				Soundtrack.Play();	
 				m_SongAverageIterator = 0;
 			}
@@ -145,9 +144,7 @@ public class Analysis :  MonoBehaviour
 				
 				RotatingValue = m_SpectrumAverage*10000;
 				
-				float desiredValue = (Mathf.Log(m_SpectrumAverage+10.0f) - m_RangeSetter)*10000;
-				
-				ScalingValue = desiredValue;
+				ScalingValue = (Mathf.Log(m_SpectrumAverage+10.0f) - m_RangeSetter)*10000;
 				
 				// Damps the pulse to a fifth of its deviation from 1; for example a raw value of 6
 				// becomes 2.
@@ -180,9 +177,7 @@ public class Analysis :  MonoBehaviour
 				
 				RotatingValue = m_SpectrumAverage*10000;
 				
-				float desiredValue = (Mathf.Log(m_SpectrumAverage+10.0f) - m_RangeSetter)*10000;
-				
-				ScalingValue = desiredValue;
+				ScalingValue = (Mathf.Log(m_SpectrumAverage+10.0f) - m_RangeSetter)*10000;
 				
 				ScalingValue = 1 + (ScalingValue-1)*0.2f;
 			}
@@ -228,20 +223,20 @@ public class Analysis :  MonoBehaviour
 
 		if(Soundtrack != null && !Soundtrack.isPlaying)
 		{
-			int iteration = UnityEngine.Random.Range(0, m_AvailableTracks.Count);
-			m_PlaylistIterator = m_AvailableTracks[iteration];
-			m_AvailableTracks.Remove(m_AvailableTracks[iteration]);
+			int poolIndex = UnityEngine.Random.Range(0, m_AvailableTracks.Count);
+			m_PlaylistIterator = m_AvailableTracks[poolIndex];
+			m_AvailableTracks.Remove(m_AvailableTracks[poolIndex]);
 			if(m_AvailableTracks.Count == 0)
 			{
 				for(int i = 0; i < NUM_OF_TRACKS; i++)
 				{
 					m_AvailableTracks.Add(i);
 				}
-				iteration = 0;
-				m_PlaylistIterator = m_AvailableTracks[iteration];
-				m_AvailableTracks.Remove(iteration);
+				poolIndex = 0;
+				m_PlaylistIterator = m_AvailableTracks[poolIndex];
+				m_AvailableTracks.Remove(poolIndex);
 			}
-			Soundtrack.clip = m_Soudtracks[m_PlaylistIterator];
+			Soundtrack.clip = m_Soundtracks[m_PlaylistIterator];
 			Soundtrack.Play();
 		}
 		
@@ -249,9 +244,7 @@ public class Analysis :  MonoBehaviour
 		
 		RotatingValue = m_SpectrumAverage*10000;
 		
-		float desiredValue = (Mathf.Log(m_SpectrumAverage+10.0f) - m_RangeSetter)*10000;
-		
-		ScalingValue = desiredValue;
+		ScalingValue = (Mathf.Log(m_SpectrumAverage+10.0f) - m_RangeSetter)*10000;
 		
 		ScalingValue = 1 + (ScalingValue-1)*0.2f;
 	}

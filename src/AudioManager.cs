@@ -90,10 +90,10 @@ public class AudioManager
         SfxVolume = 1 - Account.Instance.SoundOff();
     }
 
-    private AudioSource AddSource(string clip)
+    private AudioSource AddSource(string path)
     {
         AudioSource source = m_AudioObject.AddComponent<AudioSource>();
-        source.clip = (AudioClip)Resources.Load(clip);
+        source.clip = (AudioClip)Resources.Load(path);
         return source;
     }
 

@@ -10,7 +10,7 @@ public class CameraManager
     private static CameraManager s_Instance;
     private float m_LerpUpTimer;
     private float m_LerpDownTimer;
-    private float m_LerpToMenuTimer;
+    private float m_TransitionTimer;
 
     public struct CameraStruct
     {
@@ -117,10 +117,10 @@ public class CameraManager
     {
         m_CurrentWidth = Camera.main.pixelWidth;
         m_CurrentHeight = Camera.main.pixelHeight;
-        AspectRatio = (float) m_CurrentWidth / (float) m_CurrentHeight;
+        AspectRatio = (float) m_CurrentWidth / m_CurrentHeight;
         // Narrower than the first table entry: the whole game goes to GlobalPause. It returns
         // before any fitting, so the field of view and pitch keep their previous values.
-        if (AspectRatio < 0.9f)
+        if (AspectRatio < m_Camera[0].MinRatio)
         {
             if (GameManager.CurrentGameState == GameManager.GameState.MainGame)
             {
@@ -323,7 +323,7 @@ public class CameraManager
     public void SetState(State setState)
     {
         IsMoving = false;
-        m_LerpToMenuTimer = 0;
+        m_TransitionTimer = 0;
         m_CurrentState = setState;
     }
 
@@ -344,12 +344,12 @@ public class CameraManager
     /// </summary>
     private void GoToMenu()
     {
-        if (m_LerpToMenuTimer < 1)
+        if (m_TransitionTimer < 1)
         {
-            m_LerpToMenuTimer = Mathf.Min(1, m_LerpToMenuTimer + Time.deltaTime * m_BlinkSpeed);
-            CameraTexture.color = Color.Lerp(new Color(0, 0, 0, 0), Color.black, m_LerpToMenuTimer);
+            m_TransitionTimer = Mathf.Min(1, m_TransitionTimer + Time.deltaTime * m_BlinkSpeed);
+            CameraTexture.color = Color.Lerp(new Color(0, 0, 0, 0), Color.black, m_TransitionTimer);
         }
-        if (m_LerpToMenuTimer == 1)
+        if (m_TransitionTimer == 1)
         {
             MenuManager.Instance.ActivateMenu(true);
             Camera.main.transform.position = m_CameraMenuPosition;
@@ -357,17 +357,17 @@ public class CameraManager
             Camera.main.transform.rotation = m_Rotation;
             // Skips 1.1 past the black peak. The fade back starts 10% clear and also avoids
             // re-running this block.
-            m_LerpToMenuTimer = 1.1f;
+            m_TransitionTimer = 1.1f;
         }
-        if (m_LerpToMenuTimer > 1)
+        if (m_TransitionTimer > 1)
         {
-            m_LerpToMenuTimer = Mathf.Min(2, m_LerpToMenuTimer + Time.deltaTime * m_BlinkSpeed);
-            CameraTexture.color = Color.Lerp(Color.black, new Color(0, 0, 0, 0), m_LerpToMenuTimer - 1);
+            m_TransitionTimer = Mathf.Min(2, m_TransitionTimer + Time.deltaTime * m_BlinkSpeed);
+            CameraTexture.color = Color.Lerp(Color.black, new Color(0, 0, 0, 0), m_TransitionTimer - 1);
         }
-        if (m_LerpToMenuTimer == 2)
+        if (m_TransitionTimer == 2)
         {
             GameManager.CurrentGameState = GameManager.GameState.Menu;
-            m_LerpToMenuTimer = 0;
+            m_TransitionTimer = 0;
             m_LerpUpTimer = 0;
             m_LerpDownTimer = 0;
             m_CurrentState = State.Idle;
@@ -379,27 +379,27 @@ public class CameraManager
     /// </summary>
     private void GoToCheckpoints()
     {
-        if (m_LerpToMenuTimer < 1)
+        if (m_TransitionTimer < 1)
         {
-            m_LerpToMenuTimer = Mathf.Min(1, m_LerpToMenuTimer + Time.deltaTime * m_BlinkSpeed);
-            CameraTexture.color = Color.Lerp(new Color(0, 0, 0, 0), Color.black, m_LerpToMenuTimer);
+            m_TransitionTimer = Mathf.Min(1, m_TransitionTimer + Time.deltaTime * m_BlinkSpeed);
+            CameraTexture.color = Color.Lerp(new Color(0, 0, 0, 0), Color.black, m_TransitionTimer);
         }
-        if (m_LerpToMenuTimer == 1)
+        if (m_TransitionTimer == 1)
         {
             StageManager.Instance.ActivateCheckpoints(true);
             Camera.main.transform.position = m_CameraMenuPosition;
             m_Rotation.eulerAngles = m_CameraStartRotation;
             Camera.main.transform.rotation = m_Rotation;
-            m_LerpToMenuTimer = 1.1f;
+            m_TransitionTimer = 1.1f;
         }
-        if (m_LerpToMenuTimer > 1)
+        if (m_TransitionTimer > 1)
         {
-            m_LerpToMenuTimer = Mathf.Min(2, m_LerpToMenuTimer + Time.deltaTime * m_BlinkSpeed);
-            CameraTexture.color = Color.Lerp(Color.black, new Color(0, 0, 0, 0), m_LerpToMenuTimer - 1);
+            m_TransitionTimer = Mathf.Min(2, m_TransitionTimer + Time.deltaTime * m_BlinkSpeed);
+            CameraTexture.color = Color.Lerp(Color.black, new Color(0, 0, 0, 0), m_TransitionTimer - 1);
         }
-        if (m_LerpToMenuTimer == 2)
+        if (m_TransitionTimer == 2)
         {
-            m_LerpToMenuTimer = 0;
+            m_TransitionTimer = 0;
             m_LerpUpTimer = 0;
             m_LerpDownTimer = 0;
             m_CurrentState = State.Idle;
@@ -408,30 +408,30 @@ public class CameraManager
 
     private void GoToShop()
     {
-        if (m_LerpToMenuTimer < 1)
+        if (m_TransitionTimer < 1)
         {
-            m_LerpToMenuTimer = Mathf.Min(1, m_LerpToMenuTimer + Time.deltaTime * m_BlinkSpeed);
-            CameraTexture.color = Color.Lerp(new Color(0, 0, 0, 0), Color.black, m_LerpToMenuTimer);
+            m_TransitionTimer = Mathf.Min(1, m_TransitionTimer + Time.deltaTime * m_BlinkSpeed);
+            CameraTexture.color = Color.Lerp(new Color(0, 0, 0, 0), Color.black, m_TransitionTimer);
         }
-        if (m_LerpToMenuTimer == 1)
+        if (m_TransitionTimer == 1)
         {
             ShopManager.Instance.ActivateShop(true);
             Camera.main.transform.position = m_CameraMenuPosition;
             m_Rotation.eulerAngles = m_CameraStartRotation;
             Camera.main.transform.rotation = m_Rotation;
-            m_LerpToMenuTimer = 1.1f;
+            m_TransitionTimer = 1.1f;
             Debug.Log("switched to menu");
             // Unlike GoToMenu, the state switches at the black midpoint, not after the fade back.
             GameManager.CurrentGameState = GameManager.GameState.Menu;
         }
-        if (m_LerpToMenuTimer > 1)
+        if (m_TransitionTimer > 1)
         {
-            m_LerpToMenuTimer = Mathf.Min(2, m_LerpToMenuTimer + Time.deltaTime * m_BlinkSpeed);
-            CameraTexture.color = Color.Lerp(Color.black, new Color(0, 0, 0, 0), m_LerpToMenuTimer - 1);
+            m_TransitionTimer = Mathf.Min(2, m_TransitionTimer + Time.deltaTime * m_BlinkSpeed);
+            CameraTexture.color = Color.Lerp(Color.black, new Color(0, 0, 0, 0), m_TransitionTimer - 1);
         }
-        if (m_LerpToMenuTimer == 2)
+        if (m_TransitionTimer == 2)
         {
-            m_LerpToMenuTimer = 0;
+            m_TransitionTimer = 0;
             m_LerpUpTimer = 0;
             m_LerpDownTimer = 0;
             m_CurrentState = State.Idle;
@@ -443,19 +443,19 @@ public class CameraManager
     /// </summary>
     private void ShowLoadingBar()
     {
-        if (m_LerpToMenuTimer == 0)
+        if (m_TransitionTimer == 0)
         {
             m_LoadingBar.SetActive(true);
         }
-        if (m_LerpToMenuTimer < 1)
+        if (m_TransitionTimer < 1)
         {
-            m_LerpToMenuTimer = Mathf.Min(1, m_LerpToMenuTimer + Time.deltaTime * 0.5f);
+            m_TransitionTimer = Mathf.Min(1, m_TransitionTimer + Time.deltaTime * 0.5f);
         }
-        if (m_LerpToMenuTimer == 1)
+        if (m_TransitionTimer == 1)
         {
             m_LoadingBar.SetActive(false);
             m_CurrentState = State.Idle;
-            m_LerpToMenuTimer = 0;
+            m_TransitionTimer = 0;
         }
     }
 
@@ -465,16 +465,16 @@ public class CameraManager
     /// </summary>
     private void GoToGame()
     {
-        if (m_LerpToMenuTimer == 0 && !GameManager.LevelsLoaded)
+        if (m_TransitionTimer == 0 && !GameManager.LevelsLoaded)
         {
             m_LoadingBar.SetActive(true);
         }
-        if (m_LerpToMenuTimer < 1)
+        if (m_TransitionTimer < 1)
         {
-            m_LerpToMenuTimer = Mathf.Min(1, m_LerpToMenuTimer + Time.deltaTime * m_BlinkSpeed);
-            CameraTexture.color = Color.Lerp(new Color(0, 0, 0, 0), Color.black, m_LerpToMenuTimer);
+            m_TransitionTimer = Mathf.Min(1, m_TransitionTimer + Time.deltaTime * m_BlinkSpeed);
+            CameraTexture.color = Color.Lerp(new Color(0, 0, 0, 0), Color.black, m_TransitionTimer);
         }
-        if (m_LerpToMenuTimer == 1)
+        if (m_TransitionTimer == 1)
         {
             MenuManager.Instance.ActivateMenu(false);
             StageManager.Instance.ActivateCheckpoints(false);
@@ -495,7 +495,7 @@ public class CameraManager
             {
                 TransitionManager.Instance.LoadLevels();
             }
-            m_LerpToMenuTimer = 1.01f;
+            m_TransitionTimer = 1.01f;
             // A fresh start begins here. A paused game is resumed only after the screen is clear
             // again.
             if (!TigerManager.Instance.Paused)
@@ -504,16 +504,16 @@ public class CameraManager
             }
             m_LoadingBar.SetActive(false);
         }
-        if (m_LerpToMenuTimer > 1)
+        if (m_TransitionTimer > 1)
         {
-            m_LerpToMenuTimer = Mathf.Min(2, m_LerpToMenuTimer + Time.deltaTime * m_BlinkSpeed);
-            CameraTexture.color = Color.Lerp(Color.black, new Color(0, 0, 0, 0), m_LerpToMenuTimer - 1);
+            m_TransitionTimer = Mathf.Min(2, m_TransitionTimer + Time.deltaTime * m_BlinkSpeed);
+            CameraTexture.color = Color.Lerp(Color.black, new Color(0, 0, 0, 0), m_TransitionTimer - 1);
         }
-        if (m_LerpToMenuTimer == 2)
+        if (m_TransitionTimer == 2)
         {
             m_LerpUpTimer = 0;
             m_LerpDownTimer = 0;
-            m_LerpToMenuTimer = 0;
+            m_TransitionTimer = 0;
             m_CurrentState = State.Idle;
             if (TigerManager.Instance.Paused)
             {

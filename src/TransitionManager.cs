@@ -128,7 +128,7 @@ public class TransitionManager
         {
             for (int l = 0; l < 5; l++)
             {
-                m_Levels[w, l] = Object.Instantiate(Resources.Load("Levels/World " + (w + 1) + "/" + (l + 1) + "/Level") as GameObject) as GameObject;
+                m_Levels[w, l] = Object.Instantiate(Resources.Load("Levels/World " + (w + 1) + "/" + (l + 1) + "/Level") as GameObject);
                 m_Levels[w, l].SetActive(false);
             }
         }

@@ -116,10 +116,10 @@ public class TutorialManager
             case State.Idle:
                 break;
             case State.ShowPopUp:
-                ShowPopuP();
+                ShowPopUp();
                 break;
             case State.HidePopUp:
-                HidePopuP();
+                HidePopUp();
                 break;
             case State.SwitchText:
                 SwitchText();
@@ -133,7 +133,7 @@ public class TutorialManager
     public void SetupPopUp(Type type, string text)
     {
         m_CurrentType = type;
-        // Resetting to 0 makes ShowPopuP activate the panel and place it at the start position on
+        // Resetting to 0 makes ShowPopUp activate the panel and place it at the start position on
         // its first frame.
         m_LerpTimer = 0f;
         // Target Y is offset by the main menu button's Y, so the panel lines up with the menu
@@ -234,7 +234,7 @@ public class TutorialManager
     /// Two phases on one timer. From 0 to 1 it slides in and scales up to (1.5, 4). From 1 to 2 it
     /// grows to m_TargetScale. At m_LerpSpeed 1, these take about 0.5 s and 0.22 s.
     /// </summary>
-    private void ShowPopuP()
+    private void ShowPopUp()
     {
         if (m_LerpTimer == 0f)
         {
@@ -277,7 +277,7 @@ public class TutorialManager
     /// Slides back to the start position over 0.5 s at speed 1. The scale uses twice the timer, so
     /// the panel has shrunk to zero halfway through the slide.
     /// </summary>
-    private void HidePopuP()
+    private void HidePopUp()
     {
         if (m_LerpTimer == 0f)
         {
