@@ -80,7 +80,7 @@ public class LevelSettings {
 	/// </summary>
 	public static Vector2 GetBallPosition(int world, int level)
 	{
-		int tmpPos;
+		int spotIndex;
 		// Spot 0 = original position
 		if (TigerManager.Instance.CurrentMode == TigerManager.GameMode.HighScore)
 		{	
@@ -91,28 +91,28 @@ public class LevelSettings {
 			// Random.Range with ints excludes the upper bound, so the result runs from 0 to min(3,
 			// currentNewSpot). With a score of 250 this picks 0, 1 or 2; from 300 up it picks 0 to
 			// 3.
-			tmpPos = Random.Range(0, Mathf.Min(4, currentNewSpot + 1));
+			spotIndex = Random.Range(0, Mathf.Min(4, currentNewSpot + 1));
 			// At exactly 100, the first newly unlocked spot is forced, so the player sees it right
 			// away instead of by chance.
-			if (HUDManager.Instance.CurrentScore == 100) tmpPos = 1;
+			if (HUDManager.Instance.CurrentScore == 100) spotIndex = 1;
 
-			if (tmpPos != 0)
+			if (spotIndex != 0)
 			{
-				if (currentNewSpot < tmpPos)
+				if (currentNewSpot < spotIndex)
 				{
-					if (!Spot[tmpPos].Discovered[world, level]) tmpPos = 0;
+					if (!Spot[spotIndex].Discovered[world, level]) spotIndex = 0;
 				}
 				else
 				{
 					// A spot whose position equals the original is not a real new spot. It is
 					// never counted or saved, and its Name is null.
-					if(!Spot[tmpPos].Discovered[world, level] && Spot[tmpPos].Pos[world, level] != Spot[0].Pos[world, level])
+					if(!Spot[spotIndex].Discovered[world, level] && Spot[spotIndex].Pos[world, level] != Spot[0].Pos[world, level])
 					{
 						// Persist first, then set the flag in memory, so a later constructor run
 						// restores the same state from the account. AddSpot and the HUD flag fire
 						// only once per spot, because the Discovered check above guards them.
-						DiscoverSpot(Spot[tmpPos].Name[world, level]);
-						Spot[tmpPos].Discovered[world, level] = true;
+						DiscoverSpot(Spot[spotIndex].Name[world, level]);
+						Spot[spotIndex].Discovered[world, level] = true;
 						Account.Instance.AddSpot();
 						HUDManager.Instance.NewSpot = true;
 					}
@@ -123,19 +123,19 @@ public class LevelSettings {
 		{
 			// In-game challenge reuses the last chosen spot rather than rolling again, so repeated
 			// calls keep the ball at one place.
-			tmpPos = m_CachedPos;
+			spotIndex = m_CachedPos;
 		}
-		else tmpPos = 0;
+		else spotIndex = 0;
 		
 		// The cache is stored before the level-editor early return, so editor calls still update
 		// it.
-		m_CachedPos = tmpPos;
+		m_CachedPos = spotIndex;
 		
 		// In the level editor the ball always starts at this fixed point, whatever spot was
 		// chosen.
 		if (GameManager.LevelEditor) return new Vector2(-3.0f,-4.0f);
 		
-		return Spot[tmpPos].Pos[world,level];
+		return Spot[spotIndex].Pos[world,level];
 	}
 	
 	/// <summary>

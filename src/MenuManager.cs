@@ -1110,7 +1110,7 @@ public class MenuManager
             }
             else if (TigerManager.Instance.CurrentMode == TigerManager.GameMode.Survival)
             {
-                if (HUDManager.Instance.CurrentScore > TigerManager.Instance.PrevSurivalScore)
+                if (HUDManager.Instance.CurrentScore > TigerManager.Instance.PrevSurvivalScore)
                 {
                     m_NewBest.text = "NEW!";
                     

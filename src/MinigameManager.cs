@@ -271,8 +271,8 @@ public class MinigameManager
             // angle when it stops.
             int[] speeds = new int[] { 1400, 1450, 1500, 1550 };
 
-            int rotation = speeds[Random.Range(0, speeds.Length)];
-            m_Boxes[m_CurrentBox].BoxObject.GetComponent<RotateScript>().Speed = rotation;
+            int spinSpeed = speeds[Random.Range(0, speeds.Length)];
+            m_Boxes[m_CurrentBox].BoxObject.GetComponent<RotateScript>().Speed = spinSpeed;
             m_Boxes[m_CurrentBox].BoxObject.GetComponent<RotateScript>().Reverse = true;
             AudioManager.Instance.Play(AudioManager.GameAudio.GiftOpen, 1f);
 
@@ -358,8 +358,8 @@ public class MinigameManager
                 // The account gets only this box's amount. The HUD is given the running total for
                 // the whole session.
                 m_CoinsWon += m_Boxes[m_CurrentBox].NumberOfGifts[m_Boxes[m_CurrentBox].SelectedSide];
-                int CoinsWon = m_Boxes[m_CurrentBox].NumberOfGifts[m_Boxes[m_CurrentBox].SelectedSide];
-                Account.Instance.AddMoney(CoinsWon);
+                int boxCoins = m_Boxes[m_CurrentBox].NumberOfGifts[m_Boxes[m_CurrentBox].SelectedSide];
+                Account.Instance.AddMoney(boxCoins);
                 ShopManager.Instance.HandleTransactionHud(m_CoinsWon);
             }
             if (m_Boxes[m_CurrentBox].Side[m_Boxes[m_CurrentBox].SelectedSide] == (int)Gift.Lives)

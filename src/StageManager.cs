@@ -124,17 +124,17 @@ public class StageManager
 		for(int i = 0; i < 4; i++)
 		{
 			Stage[i].CoverTransforms = new Transform[5];
-			GameObject StageGame = GameObject.Find("/CONSTANTS/SUBMENU/CHECKPOINTS_MAIN/CHECKPOINTS/CHECKPOINT_"+i+"/STAGE_COVERS_"+i);
+			GameObject stageCovers = GameObject.Find("/CONSTANTS/SUBMENU/CHECKPOINTS_MAIN/CHECKPOINTS/CHECKPOINT_"+i+"/STAGE_COVERS_"+i);
 			
-			Stage[i].CoverTextures = StageGame.GetComponentsInChildren<Renderer>();
-			Stage[i].CoverColliders = StageGame.GetComponentsInChildren<Collider>();
+			Stage[i].CoverTextures = stageCovers.GetComponentsInChildren<Renderer>();
+			Stage[i].CoverColliders = stageCovers.GetComponentsInChildren<Collider>();
 			// Index 0 of GetComponentsInChildren is the parent itself, so covers start at 1. This
 			// depends on the child order in the scene.
-			Stage[i].CoverTransforms[0] = StageGame.GetComponentsInChildren<Transform>()[1];
-			Stage[i].CoverTransforms[1] = StageGame.GetComponentsInChildren<Transform>()[2];
-			Stage[i].CoverTransforms[2] = StageGame.GetComponentsInChildren<Transform>()[3];
-			Stage[i].CoverTransforms[3] = StageGame.GetComponentsInChildren<Transform>()[4];
-			Stage[i].CoverTransforms[4] = StageGame.GetComponentsInChildren<Transform>()[5];
+			Stage[i].CoverTransforms[0] = stageCovers.GetComponentsInChildren<Transform>()[1];
+			Stage[i].CoverTransforms[1] = stageCovers.GetComponentsInChildren<Transform>()[2];
+			Stage[i].CoverTransforms[2] = stageCovers.GetComponentsInChildren<Transform>()[3];
+			Stage[i].CoverTransforms[3] = stageCovers.GetComponentsInChildren<Transform>()[4];
+			Stage[i].CoverTransforms[4] = stageCovers.GetComponentsInChildren<Transform>()[5];
 			
 			Stage[i].WorldStars = new GameObject[5];
 			
@@ -206,13 +206,13 @@ public class StageManager
 		
 		// Each world unlocks at a further 5 points, so a high score of 23 makes worlds 0 to 3
 		// available.
-		int Predicted = Account.Instance.Highscore/5;
+		int unlockedWorlds = Account.Instance.Highscore/5;
 		
 		if(stage < 4)
 		{
 			// Takes the stage's five worlds, capped by how many the high score has unlocked. This
 			// can be empty if none are unlocked.
-			for(int i = 5*(stage); i < Mathf.Min(5 + 5*(stage), Predicted); i++)
+			for(int i = 5*(stage); i < Mathf.Min(5 + 5*(stage), unlockedWorlds); i++)
 			{
 				Stage[stage].Worlds.Add(i);
 			}
@@ -252,7 +252,7 @@ public class StageManager
 			}	
 		}
 		
-		List<int> TempList = new List<int>();
+		List<int> shuffledWorlds = new List<int>();
 		
 		// Counted before removal, because the draw loop empties the list it draws from.
 		int largest = Stage[stage].Worlds.Count;
@@ -263,13 +263,13 @@ public class StageManager
 			// never comes first. With one world the range is empty and Range returns 1, which is
 			// past the end.
 			int rand = Random.Range(1, Stage[stage].Worlds.Count);
-			TempList.Add(Stage[stage].Worlds[rand]);
+			shuffledWorlds.Add(Stage[stage].Worlds[rand]);
 			Stage[stage].Worlds.Remove(Stage[stage].Worlds[rand]);
 			
 			for(int i = 0; i < largest-1; i++)
 			{
 				rand = Random.Range(0, Stage[stage].Worlds.Count);
-				TempList.Add(Stage[stage].Worlds[rand]);
+				shuffledWorlds.Add(Stage[stage].Worlds[rand]);
 				Stage[stage].Worlds.Remove(Stage[stage].Worlds[rand]);	
 			}
 		}
@@ -278,12 +278,12 @@ public class StageManager
 			for(int i = 0; i < largest; i++)
 			{
 				int rand = Random.Range(0, Stage[stage].Worlds.Count);
-				TempList.Add(Stage[stage].Worlds[rand]);
+				shuffledWorlds.Add(Stage[stage].Worlds[rand]);
 				Stage[stage].Worlds.Remove(Stage[stage].Worlds[rand]);
 			}
 		}
 		
-		Stage[stage].Worlds = TempList;
+		Stage[stage].Worlds = shuffledWorlds;
 		
 		// Locked worlds are appended in order after the shuffled unlocked ones, so the first four
 		// stages always hold five entries. Example: stage 1 with 2 unlocked gives largest 7, and
@@ -353,7 +353,7 @@ public class StageManager
 				m_RestoreButton.SetActive(false);
 			}
 			
-			m_StagesMenu.transform.localPosition = new Vector3((float)CheckpointPosition * -15.0f, 0, 0);
+			m_StagesMenu.transform.localPosition = new Vector3(CheckpointPosition * -15.0f, 0, 0);
 		}
 	}
 	
@@ -442,13 +442,13 @@ public class StageManager
 							Renderer[] stars = Stage[i].WorldStars[j].GetComponentsInChildren<Renderer>();
 							// The world score is doubled into half-star steps. Each star takes up
 							// to 2, so 2.5 gives 5, which shows full, full, then 1.
-							int Freebies = (int)(Account.Instance.GetWorldScore(Stage[i].Worlds[j]) * 2);
+							int halfStars = (int)(Account.Instance.GetWorldScore(Stage[i].Worlds[j]) * 2);
 							
 							if(stars.Length > 0)
 							{
-								stars[0].material = MenuManager.Instance.StarsMaterials[Mathf.Min(2, Freebies)];
-								stars[1].material = MenuManager.Instance.StarsMaterials[Mathf.Min(2, Mathf.Max(0, Freebies - 2))];
-								stars[2].material = MenuManager.Instance.StarsMaterials[Mathf.Min(2, Mathf.Max(0, Freebies - 4))];
+								stars[0].material = MenuManager.Instance.StarsMaterials[Mathf.Min(2, halfStars)];
+								stars[1].material = MenuManager.Instance.StarsMaterials[Mathf.Min(2, Mathf.Max(0, halfStars - 2))];
+								stars[2].material = MenuManager.Instance.StarsMaterials[Mathf.Min(2, Mathf.Max(0, halfStars - 4))];
 								stars[3].enabled = Account.Instance.GetThunder(Stage[i].Worlds[j]);
 							}
 						}
@@ -526,14 +526,14 @@ public class StageManager
 			Debug.Log("Unpause");
 			TigerManager.Instance.Paused = false;
 			
-			List<int> templist = new List<int>();
+			List<int> reorderedWorlds = new List<int>();
 			
 			// Moves the tapped world to the front and keeps the rest in their order.
-			templist.Add(Stage[m_ClickedStage].Worlds[m_ClickedWorld]);
+			reorderedWorlds.Add(Stage[m_ClickedStage].Worlds[m_ClickedWorld]);
 			Stage[m_ClickedStage].Worlds.Remove(Stage[m_ClickedStage].Worlds[m_ClickedWorld]);
-			templist.AddRange(Stage[m_ClickedStage].Worlds);
+			reorderedWorlds.AddRange(Stage[m_ClickedStage].Worlds);
 			
-			Stage[m_ClickedStage].Worlds = templist;
+			Stage[m_ClickedStage].Worlds = reorderedWorlds;
 			
 			for(int i = 0; i < 5; i++)
 			{
@@ -725,7 +725,7 @@ public class StageManager
 						CheckpointPosition = Mathf.Min(6, CheckpointPosition);
 					
 					
-					m_SlideTarget = new Vector3((float)CheckpointPosition * -15.0f, 0, 0);
+					m_SlideTarget = new Vector3(CheckpointPosition * -15.0f, 0, 0);
 					
 					MenuManager.Instance.SelectedCheckpoint = CheckpointPosition;
 					

@@ -67,7 +67,7 @@ public class TigerManager
     public bool Paused = false;
 
     public int PreviousHighscore = 0;
-    public int PrevSurivalScore = 0;
+    public int PrevSurvivalScore = 0;
 
     public bool NewWorld = true;
     public bool NewStage = true;
@@ -115,15 +115,15 @@ public class TigerManager
     public void Init()
     {
         PreviousHighscore = Account.Instance.Highscore;
-        PrevSurivalScore = Account.Instance.SurvivalScore;
+        PrevSurvivalScore = Account.Instance.SurvivalScore;
 
         BallName = "Tiger";
         LevelSettings = new LevelSettings();
         m_ListOfLevels = new List<int>();
         GameManager.TigerDone = true;
-        Vector2 v = Account.Instance.GetBonus();
-        BonusLives = (int)(v.x);
-        BonusBombs = (int)(v.y);
+        Vector2 bonus = Account.Instance.GetBonus();
+        BonusLives = (int)(bonus.x);
+        BonusBombs = (int)(bonus.y);
 
         
     }
@@ -471,7 +471,7 @@ public class TigerManager
             // Survival uses stage 10, which makes SetRandomLevels draw from the full range 0 to
             // 100.
             CurrentStage = 10;
-            PrevSurivalScore = Account.Instance.SurvivalScore;
+            PrevSurvivalScore = Account.Instance.SurvivalScore;
             HUDManager.Instance.CurrentScore = 0;
             HUDManager.Instance.Reset();
 
@@ -613,15 +613,15 @@ public class TigerManager
                 else
                 {
                     // Score past the stage start splits into blocks of 100 and then of 5 inside
-                    // the block. Example: start 200, score 237 gives secondModulo 0 and
-                    // firstModule 7, so Worlds[7] is used. Worlds must hold an entry for every 5
+                    // the block. Example: start 200, score 237 gives fullHundreds 0 and
+                    // worldSlot 7, so Worlds[7] is used. Worlds must hold an entry for every 5
                     // points of the stage's range.
-                    int secondModulo = (HUDManager.Instance.CurrentScore - StageManager.Instance.Stage[CurrentStage].StartScore) / 100;
-                    // Subtracting 100 * secondModulo resets the index each 100 points, so a stage
+                    int fullHundreds = (HUDManager.Instance.CurrentScore - StageManager.Instance.Stage[CurrentStage].StartScore) / 100;
+                    // Subtracting 100 * fullHundreds resets the index each 100 points, so a stage
                     // longer than 100 points reuses Worlds from index 0.
-                    int firstModule = (HUDManager.Instance.CurrentScore - StageManager.Instance.Stage[CurrentStage].StartScore - 100 * secondModulo) / 5;
+                    int worldSlot = (HUDManager.Instance.CurrentScore - StageManager.Instance.Stage[CurrentStage].StartScore - 100 * fullHundreds) / 5;
 
-                    CurrentWorld = StageManager.Instance.Stage[CurrentStage].Worlds[firstModule];
+                    CurrentWorld = StageManager.Instance.Stage[CurrentStage].Worlds[worldSlot];
                     // The level comes from the raw score, not the stage offset, so it cycles 0 to
                     // 4 every point scored.
                     CurrentLevel = (HUDManager.Instance.CurrentScore) % 5;
@@ -792,15 +792,15 @@ public class TigerManager
         // in InGameChallenge.
         CurrentMode = GameMode.HighScore;
         Combo = 0;
-        int secondModulo = (HUDManager.Instance.CurrentScore) / 100;
+        int fullHundreds = (HUDManager.Instance.CurrentScore) / 100;
 
         // Random.Range on ints excludes the upper bound, so the target is 4 or 5 plus 2 for every
-        // full 100 points. Example: score 250 gives secondModulo 2 and a target of 8 or 9.
-        CurrentChallenge.TargetScore = Random.Range(4 + 2 * secondModulo, 6 + 2 * secondModulo);
+        // full 100 points. Example: score 250 gives fullHundreds 2 and a target of 8 or 9.
+        CurrentChallenge.TargetScore = Random.Range(4 + 2 * fullHundreds, 6 + 2 * fullHundreds);
         // This leaves 4 or 5 bonus shots until 400 points, where it is fixed at 5. The Action
         // array is therefore never empty, so writing index 0 below stays in range.
-        CurrentChallenge.BonusShots = CurrentChallenge.TargetScore - 2 * secondModulo;
-        if (secondModulo >= 4) CurrentChallenge.BonusShots = 5;
+        CurrentChallenge.BonusShots = CurrentChallenge.TargetScore - 2 * fullHundreds;
+        if (fullHundreds >= 4) CurrentChallenge.BonusShots = 5;
 
         CurrentChallenge.Action = new BonusAction[CurrentChallenge.BonusShots];
 
