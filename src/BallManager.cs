@@ -29,7 +29,7 @@ public class BallManager
 		private float m_SlideTimer;
 		private float m_CurrentPos;
 		private float m_LerpTimer;
-		private bool m_SwipedStages;
+		private bool m_SwipedShelf;
 		private Vector3 m_SlideTarget;
 		private bool m_Slide;
 		private bool m_ChoseBall;
@@ -44,11 +44,11 @@ public class BallManager
 
 		public bool WentToCoins = false;
 		private GameObject m_ButtonCylinder;
-		private int m_Rand;
+		private int m_DrawnBallIndex;
 		private int m_BallIndex;
 		private int m_PreviousBallIndex;
 
-		private GameObject m_BallFactory, m_ButtonHud, m_Selves, m_MainButton;
+		private GameObject m_BallFactory, m_ButtonHud, m_Shelves, m_MainButton;
 		private ParticleSystem m_BallParticles;
 
 		//lists
@@ -133,7 +133,7 @@ public class BallManager
 			m_BallName = GameObject.Find("CONSTANTS/BALL_MENU/BallFactory/Name").GetComponent<tk2dTextMesh>();
 			m_BallNew = GameObject.Find("CONSTANTS/BALL_MENU/BallFactory/New").GetComponent<tk2dTextMesh>();
 
-			m_Selves = GameObject.Find("CONSTANTS/BALL_MENU/Selves/");
+			m_Shelves = GameObject.Find("CONSTANTS/BALL_MENU/Selves/");
 			m_Balls = GameObject.Find("CONSTANTS/BALL_MENU/Selves/Balls");
 			m_BallParticles = GameObject.Find("CONSTANTS/BALL_MENU/BallFactory/BallParticles").GetComponent<ParticleSystem>();
 			m_ButtonCylinder = GameObject.Find("CONSTANTS/BALL_MENU/Button/ButtonCylinder");
@@ -174,10 +174,10 @@ public class BallManager
 
 			// Indices 4-16 fill the top row and 17-29 the bottom row, 2 units apart from x = -20.
 			// For example, ball 16 sits at -20 + 12*2 = 4.
-			float temp = -20f;
+			float ballX = -20f;
 			for (int i = 4; i < 17; i++) {
-				m_BallPositions[i] = new Vector3(temp,2.2f,-4.5f);
-				temp += 2f;
+				m_BallPositions[i] = new Vector3(ballX,2.2f,-4.5f);
+				ballX += 2f;
 
 				if(i == 12 || i == 16) {
 					m_Boxes[i] = Object.Instantiate(Resources.Load("Prefabs/BoxBlue")) as GameObject;
@@ -191,10 +191,10 @@ public class BallManager
 				}
 			}
 			
-			temp = -20f;
+			ballX = -20f;
 			for (int i = 17; i < 30; i++) {
-				m_BallPositions[i] = new Vector3(temp,-0.8f,-4.5f);
-				temp += 2f;
+				m_BallPositions[i] = new Vector3(ballX,-0.8f,-4.5f);
+				ballX += 2f;
 
 				if(i == 24 || i == 25 || i == 26) {
 					m_Boxes[i] = Object.Instantiate(Resources.Load("Prefabs/BoxBlue")) as GameObject;
@@ -253,9 +253,9 @@ public class BallManager
 			// The saved string is a comma list of ball indices, for example "4,12,27".
 			// RemoveEmptyEntries turns an empty string into no entries. int.Parse throws on any
 			// entry that is not a number.
-			string[] temp = balls.Split(new char[] {','}, System.StringSplitOptions.RemoveEmptyEntries);
-			for (int i = 0; i < temp.Length; i++) {
-				m_UnlockedBalls.Add(int.Parse(temp[i]));
+			string[] entries = balls.Split(new char[] {','}, System.StringSplitOptions.RemoveEmptyEntries);
+			for (int i = 0; i < entries.Length; i++) {
+				m_UnlockedBalls.Add(int.Parse(entries[i]));
 			}
 			
 			//create balls in each specific order
@@ -277,10 +277,10 @@ public class BallManager
 			}
 		}
 
-		private void DiscoverBall(string name)
+		private void DiscoverBall(string ballIndexText)
 		{
-			Account.Instance.SetBallDiscovered(name);
-			m_UnlockedBalls.Add(m_Rand);
+			Account.Instance.SetBallDiscovered(ballIndexText);
+			m_UnlockedBalls.Add(m_DrawnBallIndex);
 			Account.Instance.UncoverBall();
 		}
 		
@@ -290,7 +290,7 @@ public class BallManager
 			//Sliding code
 			if(BallMenu.activeSelf)
 			{
-				if(m_SwipedStages) {
+				if(m_SwipedShelf) {
 					Slide();
 				}
 			}
@@ -321,7 +321,7 @@ public class BallManager
 
 
 			m_ButtonHud.SetActive(open);
-			m_Selves.SetActive(!open);
+			m_Shelves.SetActive(!open);
 			m_BallFactory.SetActive(open);
 
 			if(open)
@@ -352,7 +352,7 @@ public class BallManager
 			{
 				m_SlideTimer = 0f;
 				m_SlideLerpTimer = 0f;
-				m_SwipedStages = false;
+				m_SwipedShelf = false;
 				
 				Ray tempRay = Camera.main.ScreenPointToRay(Input.mousePosition);
 				RaycastHit hit;
@@ -412,7 +412,7 @@ public class BallManager
 					targetPos = Mathf.Max(-18f, targetPos);
 					targetPos = Mathf.Min(1f, targetPos);
 					
-					if(!m_SwipedStages) {
+					if(!m_SwipedShelf) {
 						m_Balls.transform.localPosition = new Vector3(targetPos, 0,0);
 					}
 				}
@@ -422,7 +422,7 @@ public class BallManager
 			{
 				// A release that moved the shelf more than 0.1 counts as a swipe, not a tap.
 				if(Mathf.Abs(m_Balls.transform.localPosition.x - m_CurrentPos) > 0.1f && m_Slide == true) {
-					m_SwipedStages = true;
+					m_SwipedShelf = true;
 				}
 
 				// m_BallIndex keeps its last value when a tap misses a ball, so the previous ball
@@ -461,7 +461,7 @@ public class BallManager
 				
 				if(Physics.Raycast(tempRay, out hit, 100f))
 				{
-					if(m_SwipedStages && m_Slide == true) {
+					if(m_SwipedShelf && m_Slide == true) {
 						m_CurrentPos = m_Balls.transform.localPosition.x;
 						
 						m_DistanceX = hit.point.x - m_TapPosX;
@@ -573,21 +573,21 @@ public class BallManager
 			if(rand >= 98) 
 			{
 				ind = Random.Range(0,m_EpicBalls.Count);
-				m_Rand = m_EpicBalls[ind];
+				m_DrawnBallIndex = m_EpicBalls[ind];
 				m_CurrentBox = m_FactoryBoxes[2];
 				CurrentClass = Class.Epic;
 			}
 			else if(rand >= 90 && rand < 98) 
 			{
 				ind = Random.Range(0,m_RareBalls.Count);
-				m_Rand = m_RareBalls[ind];
+				m_DrawnBallIndex = m_RareBalls[ind];
 				m_CurrentBox = m_FactoryBoxes[1];
 				CurrentClass = Class.Rare;
 			} 
 			else if(rand < 90) 
 			{
 				ind = Random.Range(0,m_NormalBalls.Count);
-				m_Rand = m_NormalBalls[ind];
+				m_DrawnBallIndex = m_NormalBalls[ind];
 				m_CurrentBox = m_FactoryBoxes[0];
 				CurrentClass = Class.Normal;
 			}
@@ -595,7 +595,7 @@ public class BallManager
 
 			// A draw equal to the last drawn ball is rerolled by recursion, so the same ball never
 			// comes out twice in a row.
-			if(m_Rand == m_PreviousBallIndex) {
+			if(m_DrawnBallIndex == m_PreviousBallIndex) {
 				DrawBall();
 				return;
 			}
@@ -605,7 +605,7 @@ public class BallManager
 			// stack frame.
 			if(m_UnlockedBalls.Count  < 7) {
 				for (int i = 0; i < m_UnlockedBalls.Count; i++) {				
-					if(m_UnlockedBalls[i] == m_Rand) {			
+					if(m_UnlockedBalls[i] == m_DrawnBallIndex) {			
 						DrawBall();
 						return;
 					}
@@ -614,7 +614,7 @@ public class BallManager
 			
 
 			// Only a draw that passed both reroll checks becomes the previous ball.
-			m_PreviousBallIndex = m_Rand;
+			m_PreviousBallIndex = m_DrawnBallIndex;
 
 			//Going to the ball factory then switch 
 			if(MenuManager.Instance.CurrentMenu == MenuManager.OpenMenu.BallFactory) {
@@ -632,15 +632,15 @@ public class BallManager
 				BringingBox = true;
 			}
 			else {
-				CurrentName = m_BallNames[m_Rand];
-				CurrentBallNum = m_Rand;
+				CurrentName = m_BallNames[m_DrawnBallIndex];
+				CurrentBallNum = m_DrawnBallIndex;
 			}
 		}
 		
-		private void SwitchBall(int rand)
+		private void SwitchBall(int ball)
 		{
 			TigerManager.Instance.SwitchedBall = true;
-			TigerManager.Instance.BallName = m_DisplayBalls[rand].name;
+			TigerManager.Instance.BallName = m_DisplayBalls[ball].name;
 			
 			MenuManager.Instance.SwitchMenuBall(TigerManager.Instance.BallName);
 			
@@ -692,7 +692,7 @@ public class BallManager
 			if(m_SlideLerpTimer == 2f) 
 			{
 				m_SlideLerpTimer = 0f;
-				m_SwipedStages = false;
+				m_SwipedShelf = false;
 				m_Slide = false;
 			}
 		}
@@ -746,7 +746,7 @@ public class BallManager
 			
 			if(m_BoxTimer == 2f) 
 			{
-				m_BallName.text = m_BallNames[m_Rand];
+				m_BallName.text = m_BallNames[m_DrawnBallIndex];
 				switch (CurrentClass) {
 				case Class.Normal:
 					m_BallClass.text = string.Empty;
@@ -767,12 +767,12 @@ public class BallManager
 
 				m_BallParticles.Play();
 
-				SwitchBall(m_Rand);
+				SwitchBall(m_DrawnBallIndex);
 				
 				// Setting 2.01 before CheckIfNewBall keeps the reveal, the unlock save and the
 				// rakeback from running again on the next frame.
 				m_BoxTimer = 2.01f;
-				CheckIfNewBall(m_Rand);
+				CheckIfNewBall(m_DrawnBallIndex);
 			}
 			
 			if(m_BoxTimer > 2f) 
@@ -830,7 +830,7 @@ public class BallManager
 
 			m_BallNew.text = "New!";
 
-			// DiscoverBall adds m_Rand, not ballNum, to the unlocked list. BringBox passes m_Rand
+			// DiscoverBall adds m_DrawnBallIndex, not ballNum, to the unlocked list. BringBox passes m_DrawnBallIndex
 			// here, so the two are the same value.
 			DiscoverBall(string.Empty + ballNum);
 			m_Boxes[ballNum].SetActive(false);

@@ -152,7 +152,7 @@ public class RubberScript : MonoBehaviour
 		m_Trail.transform.parent = this.transform;
 		m_Trail.enabled = false;
 		// The finger trail is a copy left unparented so it can follow the finger, not the ball.
-		m_Fingertrail = Instantiate(m_Trail) as TrailRenderer;
+		m_Fingertrail = Instantiate(m_Trail);
 		m_Fingertrail.transform.parent = null;
 		
 		m_BallVelocityXSamples = new float[20];
@@ -434,9 +434,9 @@ public class RubberScript : MonoBehaviour
 		m_Angle = m_Angle * Mathf.Deg2Rad;
 	}
 
-	void Release(Vector3 hit)
+	void Release(Vector3 releasePoint)
 	{
-		m_ReleasePoint = hit;
+		m_ReleasePoint = releasePoint;
 		
 		// Set before the early return too, so even a cancelled swipe applies the speed boost.
 		Time.timeScale = 1.0f + SpeedBoost;
@@ -675,8 +675,8 @@ public class RubberScript : MonoBehaviour
 			// For the first 3 s a spinning ball gets a sideways push opposite its z spin.
 			if(m_IterationTimer < 3)
 			{
-				float blablabla = -m_Body.angularVelocity.z * 10 * Time.deltaTime;
-				m_Body.AddForce(blablabla, 0, 0);
+				float sidewaysPush = -m_Body.angularVelocity.z * 10 * Time.deltaTime;
+				m_Body.AddForce(sidewaysPush, 0, 0);
 			}
 		}
 		
@@ -803,8 +803,7 @@ public class RubberScript : MonoBehaviour
 
 		RaycastHit hit;
 		int layerMask = 1;
-		bool hasHit = Physics.Raycast (transform.position, -Vector3.up, out hit, Mathf.Infinity, layerMask);
-		if(hasHit)
+		if(Physics.Raycast (transform.position, -Vector3.up, out hit, Mathf.Infinity, layerMask))
 		{
 			if(hit.collider == m_FloorCollider)
 			{
@@ -860,10 +859,8 @@ public class RubberScript : MonoBehaviour
 		
 		m_Body.isKinematic = false;
 
-		Vector4 numvec = LevelSettings.AutoGoal[TigerManager.Instance.CurrentWorld, TigerManager.Instance.CurrentLevel];
-		
 		// xyz of the auto-goal vector as the force; z also set the replay delay.
-		Force = numvec;
+		Force = LevelSettings.AutoGoal[TigerManager.Instance.CurrentWorld, TigerManager.Instance.CurrentLevel];
 		
 		m_Body.AddForce(Force);
 		m_Body.GetComponent<Collider>().material.bounciness = Bounce;
@@ -928,9 +925,7 @@ public class RubberScript : MonoBehaviour
 		m_SpiderTimer = 0.0f;
 		m_SkullTimer = 0.0f;
 		
-		float xPos = pos.x;
-		float yPos = pos.y;
-		transform.position = new Vector3(xPos, yPos, -4.5f);
+		transform.position = new Vector3(pos.x, pos.y, -4.5f);
 		
 		transform.localScale = m_StartScale;
 		
@@ -999,7 +994,7 @@ public class RubberScript : MonoBehaviour
 		if(GameManager.LevelEditor && Level != 0)
 		{
 			Destroy(GameObject.Find("Level"));
-			m_CurrentLevel = Instantiate(Resources.Load("Levels/World " + World + "/" + Level + "/Level") as GameObject) as GameObject;
+			m_CurrentLevel = Instantiate(Resources.Load("Levels/World " + World + "/" + Level + "/Level") as GameObject);
 			m_CurrentLevel.name = "Level";
 			m_CurrentLevel.transform.position = Vector3.zero;
 		}
