@@ -643,7 +643,7 @@ public class TigerManager
                 // Only worlds outside this list get a ReloadBall when the level changes. The same
                 // list appears in every mode below, so an edit to one copy should be made to all
                 // three.
-                if ((CurrentWorld != 11) && (CurrentWorld != 12) && (CurrentWorld != 17) && (CurrentWorld != 6) && (CurrentWorld != 13) && (CurrentWorld != 2) && (CurrentWorld != 19) && (CurrentWorld != 16))
+                if ((CurrentWorld != (int)World.Arkanoid) && (CurrentWorld != (int)World.Eyeogilvy) && (CurrentWorld != (int)World.Nursery) && (CurrentWorld != 6) && (CurrentWorld != 13) && (CurrentWorld != 2) && (CurrentWorld != 19) && (CurrentWorld != 16))
                 {
                    
                     ReloadBall();
@@ -661,7 +661,7 @@ public class TigerManager
 
                 if (Instance.SelectedRandom) return;
 
-                if ((CurrentWorld != 11) && (CurrentWorld != 12) && (CurrentWorld != 17) && (CurrentWorld != 6) && (CurrentWorld != 13) && (CurrentWorld != 2) && (CurrentWorld != 19) && (CurrentWorld != 16))
+                if ((CurrentWorld != (int)World.Arkanoid) && (CurrentWorld != (int)World.Eyeogilvy) && (CurrentWorld != (int)World.Nursery) && (CurrentWorld != 6) && (CurrentWorld != 13) && (CurrentWorld != 2) && (CurrentWorld != 19) && (CurrentWorld != 16))
                 {
                     ReloadBall();
                 }
@@ -675,7 +675,7 @@ public class TigerManager
                 {
                     NewWorld = true;
                 }
-                if ((CurrentWorld != 11) && (CurrentWorld != 12) && (CurrentWorld != 17) && (CurrentWorld != 6) && (CurrentWorld != 13) && (CurrentWorld != 2) && (CurrentWorld != 19) && (CurrentWorld != 16))
+                if ((CurrentWorld != (int)World.Arkanoid) && (CurrentWorld != (int)World.Eyeogilvy) && (CurrentWorld != (int)World.Nursery) && (CurrentWorld != 6) && (CurrentWorld != 13) && (CurrentWorld != 2) && (CurrentWorld != 19) && (CurrentWorld != 16))
                 {
                     ReloadBall();
                 }
