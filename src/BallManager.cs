@@ -830,8 +830,8 @@ public class BallManager
 
 			m_BallNew.text = "New!";
 
-			// DiscoverBall adds m_DrawnBallIndex, not ballNum, to the unlocked list. BringBox passes m_DrawnBallIndex
-			// here, so the two are the same value.
+			// DiscoverBall adds m_DrawnBallIndex, not ballNum, to the unlocked list. BringBox passes
+			// m_DrawnBallIndex here, so the two are the same value.
 			DiscoverBall(string.Empty + ballNum);
 			m_Boxes[ballNum].SetActive(false);
 
